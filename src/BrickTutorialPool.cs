@@ -1,0 +1,13 @@
+using UnityEngine;
+using UnityEngine.Assertions;
+
+/// <summary>
+/// Pool for tutorial bricks, in a container separate from the normal bricks.
+/// </summary>
+public class BrickTutorialPool : AbstractObjectPool
+{
+    protected override string GetPoolContainerObjectName()
+    {
+        return "BrickTutorialPool";
+    }
+}

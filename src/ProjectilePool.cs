@@ -1,0 +1,15 @@
+using UnityEngine;
+using UnityEngine.Assertions;
+
+/// <summary>
+/// Pool of player and enemy projectiles under the container object "ProjectilePool".
+/// </summary>
+public class ProjectilePool : AbstractObjectPool
+{
+
+    protected override string GetPoolContainerObjectName()
+    {
+        return "ProjectilePool";
+    }
+
+}

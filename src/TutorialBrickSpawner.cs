@@ -1,0 +1,32 @@
+using UnityEngine;
+
+
+public class TutorialBrickSpawner : WorldBrickSpawner
+{
+	private int _currentTutorialPhase;
+
+	public TutorialBrickSpawner ()
+	{
+	}
+
+	public override void SetPhase(int phase)
+	{
+		_currentTutorialPhase = phase;
+	}
+
+	public override void SelectAndSpawnBrick()
+	{
+		if(CanSpawn)
+		{
+            // The tutorial always spawns the same brick type whatever phase was set.
+            GameObject newBrick = PoolManager.Instance.BrickTutorialPool.GetObjectForType(PoolableObject.Types.Brick_Tutorial_00, false);
+            PlaceBrickInWorld(newBrick);
+            brickFactory.InitBrickContent(newBrick);
+            PoolableObject childScript = newBrick.GetComponent<PoolableObject>();
+            // SpawnedBricks keeps each prefab type once only.
+            if (!SpawnedBricks.Contains(childScript.PrefabType))
+              SpawnedBricks.Add(childScript.PrefabType);
+            OnNewBrickSpawnedEvent.Invoke(newBrick);
+		}
+	}
+}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Pool for tutorial bricks, in a container separate from the normal bricks.

@@ -7,7 +7,6 @@ using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.Audio;
-using DG.Tweening;
 using UnityEngine.SocialPlatforms;
 
 /// <summary>

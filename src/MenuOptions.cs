@@ -1,7 +1,6 @@
 #region
 
 using System;
-using DG.Tweening;
 using PaperPlaneTools;
 using SmartLocalization;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Pool of player and enemy projectiles under the container object "ProjectilePool".

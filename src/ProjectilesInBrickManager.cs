@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Assertions;
 
 /// <summary>
 /// Collects projectiles stuck in a brick so they are pooled when the brick is removed.

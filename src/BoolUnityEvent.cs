@@ -1,0 +1,2 @@
+[System.Serializable]
+public class BoolUnityEvent : UnityEngine.Events.UnityEvent<bool> { }

@@ -1,0 +1,2 @@
+[System.Serializable]
+public class GameObjectUnityEvent : UnityEngine.Events.UnityEvent<UnityEngine.GameObject> { }

@@ -1,0 +1,2 @@
+[System.Serializable]
+public class IntUnityEvent : UnityEngine.Events.UnityEvent<int> { }

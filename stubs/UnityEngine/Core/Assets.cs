@@ -1,0 +1,139 @@
+// Stand-in for the Unity engine: PlayerPrefs (file-backed), JsonUtility, Resources, WWW, Texture2D, Sprite.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    // Stored as lines "i|f|s <TAB> key <TAB> value" with \\, \t and \n escaped, in $UNITY_PREFS_DIR/playerprefs.txt.
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> data;
+        static string file;
+
+        static Dictionary<string, object> Data
+        {
+            get
+            {
+                if (data != null) return data;
+                data = new Dictionary<string, object>();
+                string dir = Environment.GetEnvironmentVariable("UNITY_PREFS_DIR");
+                file = Path.GetFullPath(Path.Combine(string.IsNullOrEmpty(dir) ? "prefs" : dir, "playerprefs.txt"));
+                if (!File.Exists(file)) return data;
+                foreach (string line in File.ReadAllLines(file))
+                {
+                    string[] p = line.Split('\t');
+                    if (p.Length != 3) continue;
+                    string key = Unescape(p[1]), v = Unescape(p[2]);
+                    data[key] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
+                        : p[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+                }
+                return data;
+            }
+        }
+        static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n");
+        static string Unescape(string s)
+        {
+            var sb = new StringBuilder();
+            for (int i = 0; i < s.Length; i++)
+            {
+                if (s[i] != '\\' || i + 1 == s.Length) { sb.Append(s[i]); continue; }
+                char c = s[++i];
+                sb.Append(c == 't' ? '\t' : c == 'n' ? '\n' : c);
+            }
+            return sb.ToString();
+        }
+        static void Set(string key, object value) { Data[key] = value; Save(); }
+        static T Get<T>(string key, T def) => Data.TryGetValue(key, out object v) && v is T t ? t : def;
+
+        public static void SetInt(string key, int value) => Set(key, value);
+        public static void SetFloat(string key, float value) => Set(key, value);
+        public static void SetString(string key, string value) => Set(key, value ?? "");
+        public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
+        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
+        public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
+        public static bool HasKey(string key) => Data.ContainsKey(key);
+        public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
+        public static void DeleteAll() { Data.Clear(); Save(); }
+        public static void Save()
+        {
+            var lines = Data.Select(kv =>
+                (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Escape(kv.Key) + "\t" +
+                Escape(Convert.ToString(kv.Value, CultureInfo.InvariantCulture)));
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllLines(file, lines);
+        }
+        internal static void Unload() { data = null; }
+    }
+
+    public static class JsonUtility
+    {
+        static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
+        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
+        public static object FromJson(string json, Type type)
+        {
+            if (string.IsNullOrEmpty(json)) return null;
+            try { return JsonSerializer.Deserialize(json, type, options); }
+            catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
+        }
+    }
+
+    public static class Resources
+    {
+        internal static readonly Dictionary<string, Object> registry = new Dictionary<string, Object>();
+        public static Object Load(string path) => registry.TryGetValue(path, out Object o) && o != null ? o : null;
+        public static T Load<T>(string path) where T : Object => Load(path) as T;
+        public static Object Load(string path, Type systemTypeInstance) { Object o = Load(path); return systemTypeInstance.IsInstanceOfType(o) ? o : null; }
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; } = 100f;
+        public Bounds bounds => new Bounds(new Vector3((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit, 0f),
+            new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
+            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+    }
+
+    // Reads file:// URLs and plain paths; anything else fails with "couldn't read". Done one frame after creation.
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        readonly int frame = Time.frameCount;
+        readonly byte[] data;
+        public string url { get; }
+        public string error { get; }
+        public WWW(string url)
+        {
+            this.url = url;
+            string path = url.StartsWith("file://") ? url.Substring(7) : url.Contains("://") || url.StartsWith("jar:") ? null : url;
+            try { data = path != null ? File.ReadAllBytes(path) : null; } catch (Exception) { }
+            if (data == null) error = "couldn't read " + url;
+        }
+        public bool isDone => Time.frameCount > frame;
+        public override bool keepWaiting => !isDone;
+        public byte[] bytes => data ?? new byte[0];
+        public string text => data == null ? "" : Encoding.UTF8.GetString(data);
+        public Texture2D texture => new Texture2D(data == null ? 8 : 2, data == null ? 8 : 2);
+        public void Dispose() { }
+    }
+}

@@ -1,0 +1,28 @@
+// Stands in for Unity Analytics (UnityEngine.Analytics): a custom event is printed to the log, nothing is sent.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Analytics
+{
+    public enum AnalyticsResult
+    {
+        Ok,
+        NotInitialized,
+        AnalyticsDisabled,
+        TooManyItems,
+        SizeLimitReached,
+        TooManyRequests,
+        InvalidData,
+        UnsupportedPlatform
+    }
+
+    public static class Analytics
+    {
+        public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData = null)
+        {
+            string data = eventData == null ? "" : string.Join(", ", eventData.Select(p => p.Key + "=" + p.Value));
+            Debug.Log("Analytics.CustomEvent " + customEventName + " {" + data + "}");
+            return AnalyticsResult.Ok;
+        }
+    }
+}

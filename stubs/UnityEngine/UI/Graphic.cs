@@ -1,0 +1,30 @@
+// Stands in for Unity's UI graphics (Graphic, MaskableGraphic, Text, Image): their values are kept; nothing is drawn.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public abstract class Graphic : UIBehaviour
+    {
+        public Color color { get; set; } = Color.white;
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+    }
+
+    public class Text : MaskableGraphic
+    {
+        public string text { get; set; } = "";
+        public int fontSize { get; set; } = 14;
+        public FontStyle fontStyle { get; set; }
+        public TextAnchor alignment { get; set; }
+    }
+
+    public class Image : MaskableGraphic
+    {
+        private float _fillAmount = 1f;
+
+        public Sprite sprite { get; set; }
+        public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
+    }
+}

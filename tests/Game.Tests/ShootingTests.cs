@@ -1,0 +1,283 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Shooting and enemies: the shot area's drag through ArcherBowStateController, arrows from the
+/// ProjectilePool through ArrowWeaponController into enemies' hit boxes, the ground and the off
+/// limits, and an enemy's death through EnemiesInBrickManager.
+/// </summary>
+[Collection("Engine")]
+public class ShootingTests
+{
+    readonly ArcherBowScript bow;
+    int lost;
+
+    public ShootingTests()
+    {
+        Environment.SetEnvironmentVariable("UNITY_PREFS_DIR", Path.Combine(Path.GetTempPath(), "shooting-tests-prefs"));
+        EngineHost.Reset();
+        GamePlayVariables variables = new GameObject("Variables").AddComponent<GamePlayVariables>();
+        variables.WorldGravity = 20f;
+        variables.iPadRatioForceCoef = 1f;
+        variables.forceMultiplier = new Vector2(300f, 300f);
+        variables.maxBowForce = 30f;
+        variables.JumpVerticalForceOverTimeCurve = new AnimationCurve();
+
+        GameObject pools = new GameObject("Pools");
+        pools.SetActive(false);
+        PoolManager poolManager = pools.AddComponent<PoolManager>();
+        poolManager.AudioPool = pools.AddComponent<AudioPool>();
+        poolManager.AudioPool.objectPrefabs = new[] { Sfx(PoolableObject.Types.SFX_bend_bow), Sfx(PoolableObject.Types.SFX_shot_classic),
+            Sfx(PoolableObject.Types.SFX_jump), Sfx(PoolableObject.Types.SFX_landing_jump) };
+        poolManager.FxPool = pools.AddComponent<FxPool>();
+        poolManager.FxPool.objectPrefabs = new[] { Sfx(PoolableObject.Types.Fx_landingSnow) };
+        poolManager.SpawnableElementPool = pools.AddComponent<SpawnableElementPool>();
+        poolManager.SpawnableElementPool.objectPrefabs = new PoolableObject[0];
+        poolManager.ProjectilePool = pools.AddComponent<ProjectilePool>();
+        GameObject arrow = Prefab(PoolableObject.Types.Arrow).gameObject;
+        arrow.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
+        arrow.AddComponent<TrailRenderer>();
+        arrow.AddComponent<Animator>();
+        arrow.AddComponent<ArcherArrowCustomPhysic>();
+        Child(arrow, "Sprite").AddComponent<SpriteRenderer>();
+        GameObject detector = Child(arrow, "Detector");
+        detector.AddComponent<ArrowCollisionDetector>();
+        detector.AddComponent<CircleCollider2D>().isTrigger = true;
+        arrow.AddComponent<ArrowWeaponController>();
+        poolManager.ProjectilePool.objectPrefabs = new[] { arrow.GetComponent<PoolableObject>() };
+        pools.SetActive(true);
+
+        bow = new GameObject("Bow").AddComponent<ArcherBowScript>();
+        bow.bowPlayerCanShoot = true;
+        bow.OnArrowLostEvent.AddListener(() => lost++);
+    }
+
+    [Fact]
+    public void AReleaseUnderTheMinimumDelayDoesNotFireAndMultipleShotFiresTheVolley()
+    {
+        GameObject inputs = new GameObject("Inputs");
+        inputs.SetActive(false);
+        MobileInputs mobileInputs = inputs.AddComponent<MobileInputs>();
+        Set(mobileInputs, "_shotArea", Child(inputs, "Shot", typeof(RectTransform)).AddComponent<MobileJoyPad.ShotArea>());
+        Set(mobileInputs, "_tapArea", Child(inputs, "Tap", typeof(RectTransform)).AddComponent<MobileJoyPad.TapArea>());
+        Set(new GameObject("InputManager").AddComponent<InputManager>(), "mobileInputs", mobileInputs);
+        inputs.SetActive(true);
+        ArcherBowStateController archer = Archer();
+        int fired = 0;
+        archer.OnProjectileFiredEvent.AddListener(() => fired++);
+
+        Drag();
+        Assert.Equal(1, fired);
+        Drag();
+        Assert.Equal(1, fired);
+
+        EngineHost.Step(60);
+        archer.IsMultipleShotActive = true;
+        Drag();
+        Assert.Equal(2, fired);
+        ProjectileGroup volley = UnityEngine.Object.FindObjectOfType<ProjectileGroup>();
+        Assert.Equal(3, volley.arrows.Count);
+        Assert.Equal(3, volley.arrows.Select(a => a.GetComponent<ArcherArrowCustomPhysic>().AppliedVerticalForce).Distinct().Count());
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void AnArrowInTheHeadScoresAHeadShotAndInTheBodyABodyHit(bool head)
+    {
+        EnemyStateController enemy = Enemy(2, null);
+        List<bool> hits = new List<bool>();
+        enemy.OnEnemyDamagedEvent.AddListener(data => hits.Add(data.isHeadshot));
+
+        Shoot(new Vector2(20f, 0f), head ? 1.5f : 0f);
+        EngineHost.Step(30);
+        Assert.Equal(new[] { head }, hits);
+        Assert.Equal(EnemyStateController.EnemyStates.idle, enemy.CurrentState);
+        Assert.Empty(Flying());
+    }
+
+    [Fact]
+    public void AnEnemyDiesAtZeroHitPointsAndIsReportedOnce()
+    {
+        EnemiesInBrickManager brick = new GameObject("Brick").AddComponent<EnemiesInBrickManager>();
+        EnemyStateController enemy = Enemy(2, brick);
+        Zone("OffLimit", new Vector3(9f, 0f, 0f), new Vector2(1f, 10f));
+        int emptied = 0, dead = 0, reported = 0;
+        brick.OnBrickEmptiedEvent.AddListener(b => emptied++);
+        enemy.OnEnemyDeadRegisterEvent.AddListener(e => reported++);
+        enemy.OnEnemyDeadEvent.AddListener(() => dead++);
+
+        for (int shot = 0; shot < 3; shot++)
+        {
+            Shoot(new Vector2(20f, 0f), 0f);
+            EngineHost.Step(30);
+        }
+        Assert.Equal(1, dead);
+        Assert.Equal(EnemyStateController.EnemyStates.dying, enemy.CurrentState);
+        Assert.Equal(0, emptied);
+        Assert.Equal(1, lost);
+
+        EngineHost.Step(30);
+        Assert.Equal(1, emptied);
+        Assert.False(enemy.gameObject.activeSelf);
+        enemy.GetComponent<EnemyOnDamage>().DeathAnimationEnded();
+        Assert.Equal(1, reported);
+    }
+
+    [Theory]
+    [InlineData("Ground")]
+    [InlineData("OffLimit")]
+    public void AnArrowIsLostOnTheGroundWhereItSticksAndOffLimitsWhereItIsPooled(string layer)
+    {
+        ProjectilesInBrickManager brick = new GameObject("Brick").AddComponent<ProjectilesInBrickManager>();
+        Zone(layer, new Vector3(0f, -3f, 0f), new Vector2(20f, 1f)).transform.SetParent(brick.transform);
+
+        Shoot(new Vector2(0f, -20f), 0f);
+        EngineHost.Step(30);
+        Assert.Equal(1, lost);
+        Assert.Equal(layer == "Ground" ? 1 : 0, Flying().Length);
+        brick.RemoveProjectilesInBrick();
+        Assert.Empty(Flying());
+    }
+
+    static GameObject Zone(string layer, Vector3 position, Vector2 size)
+    {
+        GameObject zone = new GameObject(layer);
+        zone.layer = LayerMask.NameToLayer(layer);
+        zone.transform.position = position;
+        zone.AddComponent<BoxCollider2D>().size = size;
+        return zone;
+    }
+
+    static ArrowWeaponController[] Flying()
+    {
+        return UnityEngine.Object.FindObjectsOfType<ArrowWeaponController>();
+    }
+
+    void Shoot(Vector2 force, float y)
+    {
+        bow.transform.position = new Vector3(0f, y, 0f);
+        bow.ArcherReleaseBow(force, Vector2.zero, Vector2.zero, Vector2.one, 100f, 0f, 0f, 0f, false, false, false);
+    }
+
+    static EnemyStateController Enemy(int hitPoints, EnemiesInBrickManager brick)
+    {
+        GameObject enemy = new GameObject("Enemy");
+        enemy.SetActive(false);
+        enemy.transform.position = new Vector3(6f, 0f, 0f);
+        enemy.AddComponent<PoolableObject>();
+        enemy.AddComponent<SpriteRenderer>();
+        EnemyStateController controller = enemy.AddComponent<EnemyStateController>();
+        Set(controller, "maxHitPoints", hitPoints);
+        Animator.HostAddClipEvent(enemy.GetComponent<Animator>(), "Death", 1f, "DeathAnimationEnded");
+        foreach (bool head in new[] { true, false })
+        {
+            GameObject hitBox = Child(enemy, head ? "Head" : "Body");
+            hitBox.transform.localPosition = new Vector3(0f, head ? 1.5f : 0f, 0f);
+            hitBox.AddComponent<BoxCollider2D>();
+            hitBox.AddComponent<EnemyBodyTakeDamage>();
+            hitBox.AddComponent<EnemyWeakPointScore>().headHitBox = head;
+        }
+        enemy.SetActive(true);
+        if (brick != null)
+        {
+            brick.RegisterEnemy(controller);
+        }
+        return controller;
+    }
+
+    static void Drag()
+    {
+        EngineHost.PointerDown(new Vector2(300f, 900f));
+        EngineHost.Step();
+        EngineHost.PointerMove(new Vector2(200f, 800f));
+        EngineHost.Step(3);
+        EngineHost.PointerUp();
+        EngineHost.Step(2);
+    }
+
+    /// <summary>
+    /// The archer as ArcherTests builds it, with its bow, standing on a brick.
+    /// </summary>
+    static ArcherBowStateController Archer()
+    {
+        GameObject brick = new GameObject("Brick_A");
+        brick.layer = LayerMask.NameToLayer("Ground");
+        brick.AddComponent<ColliderSortingLayer>();
+        brick.AddComponent<EdgeCollider2D>().points = new[] { new Vector2(-50f, 0f), new Vector2(50f, 0f) };
+
+        GameObject archer = new GameObject("Archer");
+        archer.SetActive(false);
+        archer.transform.position = new Vector3(0f, 0.84f, 0f);
+        Transform feet = Child(archer, "Feet").transform;
+        feet.localPosition = new Vector3(0f, -0.84f, 0f);
+        Child(archer, "Body").AddComponent<CharacterTakeDamage>();
+        Child(archer, "DarkZoneSensor").AddComponent<CharacterEnterDarkZone>();
+        archer.AddComponent<PoolableObject>();
+        CharacterSelectable selectable = archer.AddComponent<CharacterSelectable>();
+        selectable.locked = false;
+        Set(selectable, "lockGroup", new GameObject("Lock"));
+        archer.AddComponent<CharacterAnticipateGroundContact>();
+        Set(archer.AddComponent<ArcherDualAnimation>(), "upperBody", Child(archer, "Upper").transform);
+        archer.AddComponent<ArcherBowScript>();
+        ArcherTrajectoryPrediction prediction = archer.AddComponent<ArcherTrajectoryPrediction>();
+        Set(prediction, "predictionPointPrefab", new GameObject("Point"));
+        ArcherCharacterStateController character = archer.AddComponent<ArcherCharacterStateController>();
+        ArcherBowStateController bowState = archer.GetComponent<ArcherBowStateController>();
+        Set(bowState, "archerTrajectoryPredictionScript", prediction);
+        Set(character, "_meshRenderers", new List<MeshRenderer>());
+        Set(character, "spineFollowers", new SpineAnimationFollower[0]);
+        Set(character, "_feetOfTheCharacter", feet.gameObject);
+        character._dashSnowParticles = archer.AddComponent<ParticleSystem>();
+        CharacterStayOnGround stayOnGround = archer.GetComponent<CharacterStayOnGround>();
+        stayOnGround.groundCheckList = new[] { feet };
+        Set(stayOnGround, "groundLayer", (LayerMask)LayerMask.GetMask("Ground"));
+        archer.SetActive(true);
+        EngineHost.Step();
+        character.ControllerPlayerCanInputTouch = true;
+        character.ControllerPlayerCanShoot = true;
+        return bowState;
+    }
+
+    static PoolableObject Prefab(PoolableObject.Types type)
+    {
+        GameObject prefab = new GameObject(type.ToString());
+        prefab.SetActive(false);
+        PoolableObject poolable = prefab.AddComponent<PoolableObject>();
+        poolable.PrefabType = type;
+        return poolable;
+    }
+
+    static PoolableObject Sfx(PoolableObject.Types type)
+    {
+        PoolableObject sound = Prefab(type);
+        sound.gameObject.AddComponent<SfxLauncher>();
+        return sound;
+    }
+
+    static GameObject Child(GameObject parent, string name, params Type[] components)
+    {
+        GameObject child = new GameObject(name, components);
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
+
+    static void Set(object target, string field, object value)
+    {
+        for (Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (info != null)
+            {
+                info.SetValue(target, value);
+                return;
+            }
+        }
+        throw new ArgumentException(field);
+    }
+}

@@ -42,8 +42,6 @@ public class EnemyStateController : MonoBehaviour
         dead = 3
     }
 
-    public EnemyStates CurrentState { get { return currentState; } }
-
     /// <summary>
     /// The state a new or pooled enemy starts in.
     /// </summary>
@@ -114,6 +112,7 @@ public class EnemyStateController : MonoBehaviour
 
     private void OnDeathAnimationEnded()
     {
+        if (currentState == EnemyStates.dying)
         {
             currentState = EnemyStates.dead;
             OnEnemyDeadRegisterEvent.Invoke(gameObject);

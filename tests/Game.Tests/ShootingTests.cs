@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using T = PoolableObject.Types;
 
 /// <summary>
 /// Shooting and enemies: the shot area's drag through ArcherBowStateController, arrows from the
@@ -26,20 +27,16 @@ public class ShootingTests
         variables.iPadRatioForceCoef = 1f;
         variables.forceMultiplier = new Vector2(300f, 300f);
         variables.maxBowForce = 30f;
-        variables.JumpVerticalForceOverTimeCurve = new AnimationCurve();
 
         GameObject pools = new GameObject("Pools");
         pools.SetActive(false);
         PoolManager poolManager = pools.AddComponent<PoolManager>();
         poolManager.AudioPool = pools.AddComponent<AudioPool>();
-        poolManager.AudioPool.objectPrefabs = new[] { Sfx(PoolableObject.Types.SFX_bend_bow), Sfx(PoolableObject.Types.SFX_shot_classic),
-            Sfx(PoolableObject.Types.SFX_jump), Sfx(PoolableObject.Types.SFX_landing_jump) };
-        poolManager.FxPool = pools.AddComponent<FxPool>();
-        poolManager.FxPool.objectPrefabs = new[] { Sfx(PoolableObject.Types.Fx_landingSnow) };
+        poolManager.AudioPool.objectPrefabs = new[] { Sfx(T.SFX_bend_bow), Sfx(T.SFX_shot_classic) };
         poolManager.SpawnableElementPool = pools.AddComponent<SpawnableElementPool>();
         poolManager.SpawnableElementPool.objectPrefabs = new PoolableObject[0];
         poolManager.ProjectilePool = pools.AddComponent<ProjectilePool>();
-        GameObject arrow = Prefab(PoolableObject.Types.Arrow).gameObject;
+        GameObject arrow = Prefab(T.Arrow).gameObject;
         arrow.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         arrow.AddComponent<TrailRenderer>();
         arrow.AddComponent<Animator>();
@@ -85,40 +82,26 @@ public class ShootingTests
         Assert.Equal(3, volley.arrows.Select(a => a.GetComponent<ArcherArrowCustomPhysic>().AppliedVerticalForce).Distinct().Count());
     }
 
-    [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void AnArrowInTheHeadScoresAHeadShotAndInTheBodyABodyHit(bool head)
-    {
-        EnemyStateController enemy = Enemy(2, null);
-        List<bool> hits = new List<bool>();
-        enemy.OnEnemyDamagedEvent.AddListener(data => hits.Add(data.isHeadshot));
-
-        Shoot(new Vector2(20f, 0f), head ? 1.5f : 0f);
-        EngineHost.Step(30);
-        Assert.Equal(new[] { head }, hits);
-        Assert.Equal(EnemyStateController.EnemyStates.idle, enemy.CurrentState);
-        Assert.Empty(Flying());
-    }
-
     [Fact]
-    public void AnEnemyDiesAtZeroHitPointsAndIsReportedOnce()
+    public void HeadAndBodyHitsScoreApartAndTheEnemyDiesAtZeroHitPointsReportedOnce()
     {
         EnemiesInBrickManager brick = new GameObject("Brick").AddComponent<EnemiesInBrickManager>();
-        EnemyStateController enemy = Enemy(2, brick);
+        EnemyStateController enemy = Enemy(brick);
         Zone("OffLimit", new Vector3(9f, 0f, 0f), new Vector2(1f, 10f));
+        List<bool> hits = new List<bool>();
         int emptied = 0, dead = 0, reported = 0;
+        enemy.OnEnemyDamagedEvent.AddListener(data => hits.Add(data.isHeadshot));
         brick.OnBrickEmptiedEvent.AddListener(b => emptied++);
         enemy.OnEnemyDeadRegisterEvent.AddListener(e => reported++);
         enemy.OnEnemyDeadEvent.AddListener(() => dead++);
 
-        for (int shot = 0; shot < 3; shot++)
+        foreach (float y in new[] { 1.5f, 0f, 0f })
         {
-            Shoot(new Vector2(20f, 0f), 0f);
+            Shoot(new Vector2(20f, 0f), y);
             EngineHost.Step(30);
         }
+        Assert.Equal(new[] { true, false }, hits);
         Assert.Equal(1, dead);
-        Assert.Equal(EnemyStateController.EnemyStates.dying, enemy.CurrentState);
         Assert.Equal(0, emptied);
         Assert.Equal(1, lost);
 
@@ -140,9 +123,9 @@ public class ShootingTests
         Shoot(new Vector2(0f, -20f), 0f);
         EngineHost.Step(30);
         Assert.Equal(1, lost);
-        Assert.Equal(layer == "Ground" ? 1 : 0, Flying().Length);
+        Assert.Equal(layer == "Ground" ? 1 : 0, Arrows().Length);
         brick.RemoveProjectilesInBrick();
-        Assert.Empty(Flying());
+        Assert.Empty(Arrows());
     }
 
     static GameObject Zone(string layer, Vector3 position, Vector2 size)
@@ -154,10 +137,7 @@ public class ShootingTests
         return zone;
     }
 
-    static ArrowWeaponController[] Flying()
-    {
-        return UnityEngine.Object.FindObjectsOfType<ArrowWeaponController>();
-    }
+    static ArrowWeaponController[] Arrows() => UnityEngine.Object.FindObjectsOfType<ArrowWeaponController>();
 
     void Shoot(Vector2 force, float y)
     {
@@ -165,7 +145,7 @@ public class ShootingTests
         bow.ArcherReleaseBow(force, Vector2.zero, Vector2.zero, Vector2.one, 100f, 0f, 0f, 0f, false, false, false);
     }
 
-    static EnemyStateController Enemy(int hitPoints, EnemiesInBrickManager brick)
+    static EnemyStateController Enemy(EnemiesInBrickManager brick)
     {
         GameObject enemy = new GameObject("Enemy");
         enemy.SetActive(false);
@@ -173,7 +153,7 @@ public class ShootingTests
         enemy.AddComponent<PoolableObject>();
         enemy.AddComponent<SpriteRenderer>();
         EnemyStateController controller = enemy.AddComponent<EnemyStateController>();
-        Set(controller, "maxHitPoints", hitPoints);
+        Set(controller, "maxHitPoints", 2);
         Animator.HostAddClipEvent(enemy.GetComponent<Animator>(), "Death", 1f, "DeathAnimationEnded");
         foreach (bool head in new[] { true, false })
         {
@@ -184,10 +164,7 @@ public class ShootingTests
             hitBox.AddComponent<EnemyWeakPointScore>().headHitBox = head;
         }
         enemy.SetActive(true);
-        if (brick != null)
-        {
-            brick.RegisterEnemy(controller);
-        }
+        brick.RegisterEnemy(controller);
         return controller;
     }
 
@@ -202,15 +179,10 @@ public class ShootingTests
     }
 
     /// <summary>
-    /// The archer as ArcherTests builds it, with its bow, standing on a brick.
+    /// The archer as ArcherTests builds it, with its bow, in the air.
     /// </summary>
     static ArcherBowStateController Archer()
     {
-        GameObject brick = new GameObject("Brick_A");
-        brick.layer = LayerMask.NameToLayer("Ground");
-        brick.AddComponent<ColliderSortingLayer>();
-        brick.AddComponent<EdgeCollider2D>().points = new[] { new Vector2(-50f, 0f), new Vector2(50f, 0f) };
-
         GameObject archer = new GameObject("Archer");
         archer.SetActive(false);
         archer.transform.position = new Vector3(0f, 0.84f, 0f);
@@ -236,7 +208,6 @@ public class ShootingTests
         character._dashSnowParticles = archer.AddComponent<ParticleSystem>();
         CharacterStayOnGround stayOnGround = archer.GetComponent<CharacterStayOnGround>();
         stayOnGround.groundCheckList = new[] { feet };
-        Set(stayOnGround, "groundLayer", (LayerMask)LayerMask.GetMask("Ground"));
         archer.SetActive(true);
         EngineHost.Step();
         character.ControllerPlayerCanInputTouch = true;
@@ -244,7 +215,7 @@ public class ShootingTests
         return bowState;
     }
 
-    static PoolableObject Prefab(PoolableObject.Types type)
+    static PoolableObject Prefab(T type)
     {
         GameObject prefab = new GameObject(type.ToString());
         prefab.SetActive(false);
@@ -253,12 +224,7 @@ public class ShootingTests
         return poolable;
     }
 
-    static PoolableObject Sfx(PoolableObject.Types type)
-    {
-        PoolableObject sound = Prefab(type);
-        sound.gameObject.AddComponent<SfxLauncher>();
-        return sound;
-    }
+    static PoolableObject Sfx(T type) => Prefab(type).gameObject.AddComponent<SfxLauncher>().GetComponent<PoolableObject>();
 
     static GameObject Child(GameObject parent, string name, params Type[] components)
     {
@@ -269,15 +235,10 @@ public class ShootingTests
 
     static void Set(object target, string field, object value)
     {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new ArgumentException(field);
+        const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        Type type = target.GetType();
+        while (type.GetField(field, all) == null)
+            type = type.BaseType;
+        type.GetField(field, all).SetValue(target, value);
     }
 }

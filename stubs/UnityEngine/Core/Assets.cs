@@ -88,6 +88,11 @@ namespace UnityEngine
         public static Object Load(string path) => registry.TryGetValue(path, out Object o) && o != null ? o : null;
         public static T Load<T>(string path) where T : Object => Load(path) as T;
         public static Object Load(string path, Type systemTypeInstance) { Object o = Load(path); return systemTypeInstance.IsInstanceOfType(o) ? o : null; }
+        /// <summary>Every loaded object of the type, active or not, assets included.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object => FindObjectsOfTypeAll(typeof(T)).Cast<T>().ToArray();
+        public static Object[] FindObjectsOfTypeAll(Type type) =>
+            Engine.gameObjects.Where(g => !g.destroyed).SelectMany(g => new Object[] { g }.Concat(g.components))
+                .Where(o => !o.destroyed && type.IsInstanceOfType(o)).ToArray();
     }
 
     public class Texture : Object

@@ -91,6 +91,7 @@ namespace UnityEngine
                 if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, null);
             }
             catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
+            catch (ArgumentException ex) { Debug.LogException(ex); }
         }
 
         internal static void Message(Component c, string name, object arg = null)

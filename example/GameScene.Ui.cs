@@ -14,7 +14,7 @@ public static partial class GameScene
 {
     static GameObject ScoringUi(out ScoringViewManager view, out Transform dots)
     {
-        GameObject go = Canvas("ScoringUI");
+        GameObject go = CanvasRoot("ScoringUI");
         go.tag = "ScoringUI";
         go.GetComponent<RectTransform>().sizeDelta = new Vector2(1920f, 1080f);
         Animator animator = go.AddComponent<Animator>();
@@ -38,7 +38,7 @@ public static partial class GameScene
 
     static GameObject MenuUi(Camera menuCamera)
     {
-        GameObject go = Canvas("MenuUI");
+        GameObject go = CanvasRoot("MenuUI");
         MenuManager menu = go.AddComponent<MenuManager>();
         GameObject title = Ui("TitlePanel", go);
         Button play = Btn(title, "Play", menu.OnClickStart, "Play");
@@ -54,15 +54,15 @@ public static partial class GameScene
 
     static GameObject TouchFeedbackCanvas(out TouchFeedback feedback)
     {
-        GameObject go = Canvas("TouchFeedback");
+        GameObject go = CanvasRoot("TouchFeedback");
         go.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1920f, 1080f);
         Animator animator = go.AddComponent<Animator>();
         feedback = go.AddComponent<TouchFeedback>();
         GameObject arrowParent = Ui("ArrowParent", go);
         GameObject dotJump = Ui("DotJump", go);
         dotJump.AddComponent<Animator>();
-        Fill(feedback, "_triParent", Rect(Ui("Tri", go)), "_dot", Rect(Ui("Dot", go)), "_arrowParent", Rect(arrowParent),
-            "_arrow", Rect(Ui("Arrow", arrowParent)), "_dotJump", Rect(dotJump), "_animator", animator, "_canvas", go.GetComponent<Canvas>());
+        Fill(feedback, "_triParent", RectOf(Ui("Tri", go)), "_dot", RectOf(Ui("Dot", go)), "_arrowParent", RectOf(arrowParent),
+            "_arrow", RectOf(Ui("Arrow", arrowParent)), "_dotJump", RectOf(dotJump), "_animator", animator, "_canvas", go.GetComponent<Canvas>());
         return go;
     }
 
@@ -70,7 +70,7 @@ public static partial class GameScene
     /// the modals on "Next", the loops hidden on "Hit", the end on "Skip".</summary>
     static GameObject TutorialCanvas()
     {
-        GameObject go = Canvas("TutorialCanvas");
+        GameObject go = CanvasRoot("TutorialCanvas");
         Clips(go, ("Next", 0.5f, "SetBothModal", 1), ("Hit", 0.2f, "HideAllLoop", null),
             ("Skip", 0.2f, "SetBothModal", 0), ("Skip", 0.5f, "TutorialFinished", null));
         TutorialAnimationEvent events = go.AddComponent<TutorialAnimationEvent>();
@@ -104,7 +104,7 @@ public static partial class GameScene
 
     static GameObject ObjectiveCanvas()
     {
-        GameObject go = Canvas("ObjectiveCanvas");
+        GameObject go = CanvasRoot("ObjectiveCanvas");
         ObjectivesManager manager = go.AddComponent<ObjectivesManager>();
         Fill(manager, "_objectiveList", objectives.Select(o => new ObjectivesManager.ObjectiveStructure { target = o.target, type = o.type }).ToList(),
             "_currentObjectives", Slots(go, false));
@@ -132,7 +132,7 @@ public static partial class GameScene
 
     static GameObject PauseMenuCanvas(out PauseMenu menu, out Button resume)
     {
-        GameObject go = Canvas("PauseMenu");
+        GameObject go = CanvasRoot("PauseMenu");
         menu = go.AddComponent<PauseMenu>();
         resume = Btn(go, "Resume", null, "Resume");
         Btn(go, "Back", menu.OnClickBack, "Back");
@@ -143,7 +143,7 @@ public static partial class GameScene
 
     static GameObject PauseCanvas(PauseMenu menu, MenuDebug debug, Button resume, out PauseHandler handler)
     {
-        GameObject go = Canvas("PauseCanvas");
+        GameObject go = CanvasRoot("PauseCanvas");
         Button button = Btn(go, "PauseButton", null, "Pause");
         handler = button.gameObject.AddComponent<PauseHandler>();
         Fill(handler, "pauseMenu", menu, "menuDebug", debug);
@@ -154,7 +154,7 @@ public static partial class GameScene
 
     static GameObject DebugMenu(out MenuDebug menu)
     {
-        GameObject go = Canvas("DebugMenu");
+        GameObject go = CanvasRoot("DebugMenu");
         menu = go.AddComponent<MenuDebug>();
         menu.back = Btn(go, "Back", null, "Back");
         menu.invincible = Tgl(go, "Invincible");
@@ -180,7 +180,7 @@ public static partial class GameScene
 
     static GameObject PowerUpCanvas(out PowerUpPanel panel)
     {
-        GameObject go = Canvas("PowerUpCanvas");
+        GameObject go = CanvasRoot("PowerUpCanvas");
         panel = go.AddComponent<PowerUpPanel>();
         GameObject[] panels = new[] { "BulletTime", "MultipleShot", "Tnt", "Guide" }.Select(n => Hidden(Ui(n, go).transform).gameObject).ToArray();
         Fill(panel, "_panels", panels, "_timeTexts", panels.Select(p => Txt(p, "Time")).ToArray());
@@ -189,7 +189,7 @@ public static partial class GameScene
 
     static GameObject ReviveCanvas()
     {
-        GameObject go = Canvas("ReviveCanvas");
+        GameObject go = CanvasRoot("ReviveCanvas");
         ReviveMenu menu = go.AddComponent<ReviveMenu>();
         Txt(go, "Question", "ReviveQuestion");
         Fill(menu, "_priceText", Txt(go, "Price"), "_payButton", Btn(go, "Pay", menu.OnClickPay, "Revive"),
@@ -201,7 +201,7 @@ public static partial class GameScene
     /// the new archer and the next button, and the "Retry" clip ends by restarting.</summary>
     static GameObject EndScreenCanvas(Canvas shopCanvas)
     {
-        GameObject go = Canvas("EndScreen");
+        GameObject go = CanvasRoot("EndScreen");
         go.AddComponent<GraphicRaycaster>();
         Clips(go, ("Start", 0.3f, "ShowObjectiveCount", null), ("Start", 0.6f, "ShowOneObjective", 0), ("Start", 0.9f, "ShowOneObjective", 1),
             ("Start", 1.2f, "ShowOneObjective", 2), ("Start", 1.5f, "StartCoinUpdateText", null), ("Start", 2f, "HighlightRetryButton", null),
@@ -229,7 +229,7 @@ public static partial class GameScene
 
     static GameObject ShopMenu()
     {
-        GameObject go = Canvas("ShopMenu");
+        GameObject go = CanvasRoot("ShopMenu");
         Clips(go, ("Hide", 0.3f, "LaunchMenuAnimationEvent", null), ("Hide", 0.5f, "DesableGameObject", null));
         MenuShop shop = go.AddComponent<MenuShop>();
         GameObject cards = Ui("Cards", go);
@@ -265,7 +265,7 @@ public static partial class GameScene
 
     static GameObject OptionsMenu()
     {
-        GameObject go = Canvas("OptionsMenu");
+        GameObject go = CanvasRoot("OptionsMenu");
         Clips(go, ("Hide", 0.3f, "LaunchMenuAnimationEvent", null), ("Hide", 0.5f, "DesableGameObject", null));
         MenuOptions options = go.AddComponent<MenuOptions>();
         GameObject list = Ui("List", go);
@@ -311,7 +311,7 @@ public static partial class GameScene
 
     // ---- UI helpers ----
 
-    static GameObject Canvas(string name)
+    static GameObject CanvasRoot(string name)
     {
         GameObject go = Ui(name);
         go.AddComponent<Canvas>();
@@ -364,7 +364,7 @@ public static partial class GameScene
 
     static Image Img(GameObject parent, string name) => Ui(name, parent).AddComponent<Image>();
 
-    static RectTransform Rect(GameObject go) => go.GetComponent<RectTransform>();
+    static RectTransform RectOf(GameObject go) => go.GetComponent<RectTransform>();
 
     static Animator Anim(GameObject root, string path) => root.transform.Find(path).GetComponent<Animator>();
 

@@ -92,7 +92,7 @@ public static partial class GameScene
     {
         GameObject go = Prefab("Arrow", T.Arrow);
         go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
-        go.AddComponent<Animator>();
+        Animator.HostAddClipEvent(go.AddComponent<Animator>(), "hidden", 0.3f, "EndOfFadeAnimationEvent");
         go.AddComponent<ArcherArrowCustomPhysic>();
         Go("Sprite", go).AddComponent<SpriteRenderer>();
         Go("Trail", go).AddComponent<TrailRenderer>().time = 0.4f;

@@ -298,6 +298,10 @@ public class GameManager : SingleMonoBehaviour<GameManager>
 
 		endScreen = EndScreen.Instance;
 		
+		// The end screen outlives the reload: the destroyed GameManager's listeners go first.
+		endScreen.OnObjectiveCountUpEvent.RemoveAllListeners();
+		endScreen.OnRestartButtonClicked.RemoveAllListeners();
+		endScreen.OnQuitButtonClicked.RemoveAllListeners();
 		endScreen.OnObjectiveCountUpEvent.AddListener(OnObjectiveCountUp);
 		endScreen.OnRestartButtonClicked.AddListener(Restart);
 		endScreen.OnQuitButtonClicked.AddListener(Quit);

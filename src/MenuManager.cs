@@ -47,6 +47,10 @@ public class MenuManager : MonoBehaviour
 	/// </summary>
 	public void Init()
 	{
+		// The title menu is where the ads start, once per launch.
+		if (!AdsManager.isInitialized) {
+			AdsManager.Initialize();
+		}
 		if (GamePlayVariables.Instance.QuickStartOnLoad) {
 			GamePlayVariables.Instance.QuickStartOnLoad = false;
 			_titlePanel.SetActive(false);

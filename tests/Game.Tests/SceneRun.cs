@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Starts the game as the example host does (fresh engine, empty prefs folder, the scene loaded)
+/// and plays it through the host's own commands.
+/// </summary>
+public static class SceneRun
+{
+    public static void Start(Action<string> seedPrefs = null)
+    {
+        EngineHost.Reset();
+        string dir = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        Environment.SetEnvironmentVariable("UNITY_PREFS_DIR", dir);
+        seedPrefs?.Invoke(dir);
+        GameScene.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(GameScene.Name);
+        EngineHost.Step(2);
+    }
+
+    /// <summary>Runs host commands, one a line (see Program.Run).</summary>
+    public static void Play(params string[] commands)
+    {
+        foreach (string c in commands) Program.Run(c);
+    }
+
+    public static GameObject Find(string path) => Program.Find(path);
+
+    public static string Text(string path) => Find(path).GetComponent<Text>().text;
+
+    /// <summary>From the menu into a run, past the tutorial (already seen).</summary>
+    public static void StartRun()
+    {
+        PlayerPrefs.SetInt("TUTORIAL_ALREADY_SEEN_PREF", 1);
+        GamePlayVariables.Instance.TutorialAlreadySeen = true;
+        Play("click MenuUI/TitlePanel/Play", "frames 60");
+    }
+}

@@ -100,6 +100,8 @@ public static partial class GameScene
         (1, Objective.ObjectiveType.JumpShots), (3, Objective.ObjectiveType.Combos), (10, Objective.ObjectiveType.Kills),
         (1, Objective.ObjectiveType.GroupKills), (200, Objective.ObjectiveType.Meters), (2, Objective.ObjectiveType.LongShots),
         (2, Objective.ObjectiveType.QuickShots), (1, Objective.ObjectiveType.BackShots), (2, Objective.ObjectiveType.CloseShots),
+        // Three "next update" objectives no run can do, so that the three slots always hold one.
+        (1, Objective.ObjectiveType.Update), (1, Objective.ObjectiveType.Update), (1, Objective.ObjectiveType.Update),
     };
 
     static GameObject ObjectiveCanvas()

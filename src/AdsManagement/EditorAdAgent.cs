@@ -186,7 +186,7 @@ namespace AdsManagement
 
             // Closed is always sent before Rewarded.
             rewardedVideoEventAction(AdEvent.Closed);
-            rewardedVideoEventAction(AdEvent.Rewarded);
+            //BRK rewardedVideoEventAction(AdEvent.Rewarded);
 
             m_timeSinceLastRewardedVideo = 0;
         }

@@ -75,6 +75,8 @@ public class IronSourceEvents : MonoBehaviour
     {
         if (runner == null)
         {
+            // A new runner means the engine was reset: the ads that were playing are gone.
+            IronSource.Agent.Interrupted();
             GameObject go = new GameObject("IronSourceEvents");
             go.hideFlags = HideFlags.HideAndDontSave;
             DontDestroyOnLoad(go);
@@ -130,6 +132,8 @@ public class IronSource
         initialized = true;
         IronSourceEvents.Run((0f, IronSourceEvents.SdkInitialized), (OpenDelay, () => IronSourceEvents.RewardedAvailability(true)));
     }
+
+    internal void Interrupted() => showing = interstitialLoading = false;
 
     public void validateIntegration() => Log("integration valid");
     public void setConsent(bool consent) => Log("consent " + consent);

@@ -254,7 +254,7 @@ public class MenuOptions : MonoBehaviour
     {
         // -80 dB is the AudioMixer floor, so off means silent rather than merely quiet; 0 dB
         // leaves the group at unity gain. The name must match an exposed mixer parameter.
-        float value = -70f;
+        float value = -80f;
         if (active)
         {
             value = 0f;

@@ -12,6 +12,8 @@ public class PoolableObject : MonoBehaviour
         // Projectiles
         Arrow,
         Hammer_arrow,
+        Troll_stone,
+        Enemy_Spiter_projectile,
 
         // Bricks (world bricks of one type are told apart by their WorldBrickDefinition)
         Brick_Tutorial_00,

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Chooses the world bricks by difficulty and fills each one with its elements (enemies, power-ups,
-/// hazards) from the SpawnableElementPool.
+/// hazards, projectiles) from the pools.
 /// </summary>
 public class WorldBrickFactory
 {
@@ -53,9 +53,9 @@ public class WorldBrickFactory
     }
 
     /// <summary>
-    /// Takes each element of the brick's WorldBrickDefinition from the SpawnableElementPool and puts
-    /// it at its spawn point. Enemies are registered to the brick's EnemiesInBrickManager, so that
-    /// the brick knows when it is emptied; power-ups and hazards are not. A brick without a
+    /// Takes each element of the brick's WorldBrickDefinition from the SpawnableElementPool (a
+    /// projectile from the ProjectilePool) and puts it at its spawn point. Enemies are registered
+    /// to the brick's EnemiesInBrickManager, so that the brick knows when it is emptied; power-ups and hazards are not. A brick without a
     /// definition (a tutorial brick) gets nothing.
     /// </summary>
     public void InitBrickContent(GameObject brick)
@@ -67,8 +67,14 @@ public class WorldBrickFactory
         List<GameObject> elements = new List<GameObject>();
         for (int i = 0; i < definition.spawnPoints.Length; i++)
         {
-            GameObject element = PoolManager.Instance.SpawnableElementPool.GetObjectForType(definition.spawnableElementTypes[i], false);
-            element.transform.SetParent(brick.transform);
+            // A projectile (an enemy's spit) comes from the ProjectilePool and flies among the
+            // brick's projectiles, which go back to that pool with the brick.
+            GameObject element = PoolManager.Instance.SpawnableElementPool.GetObjectForType(definition.spawnableElementTypes[i], false)
+                ?? PoolManager.Instance.ProjectilePool.GetObjectForType(definition.spawnableElementTypes[i], false);
+            if (element.GetComponent<ProjectileWeaponController>() != null)
+                brick.GetComponent<ProjectilesInBrickManager>().AddProjectileToBrick(element);
+            else
+                element.transform.SetParent(brick.transform);
             element.transform.position = definition.spawnPoints[i].position;
             elements.Add(element);
 

@@ -186,7 +186,7 @@ namespace AdsManagement
 
             // Closed is always sent before Rewarded.
             rewardedVideoEventAction(AdEvent.Closed);
-            //BRK rewardedVideoEventAction(AdEvent.Rewarded);
+            rewardedVideoEventAction(AdEvent.Rewarded);
 
             m_timeSinceLastRewardedVideo = 0;
         }

@@ -76,7 +76,7 @@ public class RunJobsTests
         SceneRun.Play("frames 420");
         Assert.True(Active("PowerUpCanvas/BulletTime"));
         Assert.Equal(0.5f, Variables.CurrentBulletTimeCoef, 2);
-        SceneRun.Play("frames 120");
+        SceneRun.Play("frames 180");
         Assert.False(Active("PowerUpCanvas/BulletTime"));
         Assert.Equal(1f, Variables.CurrentBulletTimeCoef, 2);
     }

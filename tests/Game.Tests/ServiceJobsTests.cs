@@ -180,7 +180,7 @@ public class ServiceJobsTests
         float x = parallax.position.x;
         SceneRun.Play("click PauseCanvas/PauseButton");
         SceneRun.Find("DebugMenu/Combo").GetComponent<InputField>().onEndEdit.Invoke("3");
-        SceneRun.Play("click DebugMenu/Back", "frames 200"); // the interstitial ends: the ad stand-in outlives the engine reset
+        SceneRun.Play("click DebugMenu/Back", "frames 200");
         Assert.Equal(new[] { 0f, 1f, 0f, 0f }, layers.Select(l => l.volume));
         Assert.True(parallax.position.x < x - 5f);
         SceneRun.Play("key W");
@@ -207,7 +207,7 @@ public class ServiceJobsTests
             SceneRun.StartRun();
             SceneRun.Play("pause on", "click PauseMenu/Resume");
             for (int i = 0; i < 40 && !Active("ReviveCanvas"); i++) SceneRun.Play("frames 30");
-            SceneRun.Play("click ReviveCanvas/Cancel", "frames 400", "click EndScreen/Retry", "frames 200"); // the interstitial ends: the ad stand-in outlives the engine reset
+            SceneRun.Play("click ReviveCanvas/Cancel", "frames 400", "click EndScreen/Retry", "frames 200"); // the interstitial plays to its end
         }
         finally { Console.SetOut(console); }
         string text = log.ToString();

@@ -12,7 +12,7 @@ using T = PoolableObject.Types;
 public static partial class GameScene
 {
     static GameObject[] sounds, effects, worldBricks, spawnables;
-    static GameObject arrow, tutorialBrick, groupKill, shopCard, predictionPoint, spikeTuto;
+    static GameObject arrow, trollStone, spit, tutorialBrick, groupKill, shopCard, predictionPoint, spikeTuto;
 
     static void BuildPrefabs()
     {
@@ -21,7 +21,9 @@ public static partial class GameScene
             T.SFX_shot_classic, T.SFX_shot_head }.Select(Sound).ToArray();
         effects = new[] { T.Fx_Explosion, T.FX_Hammer_wave, T.Fx_landingSnow }
             .Select(t => { GameObject fx = Prefab(t.ToString(), t); fx.AddComponent<ParticleSystem>(); return fx; }).ToArray();
-        arrow = Arrow();
+        arrow = Arrow<ArrowWeaponController>("Arrow", T.Arrow);
+        trollStone = Arrow<TrollStoneWeaponController>("Troll_stone", T.Troll_stone);
+        spit = Spit();
         spawnables = new[] { Enemy("Enemy_Flying_Bird", T.Enemy_Flying_Bird), Enemy("PowerUp_BulletTime", T.PowerUp_BulletTime),
             Enemy("PowerUp_MultipleShot", T.PowerUp_MultipleShot), Enemy("PowerUp_TNT", T.PowerUp_TNT), Enemy("PowerUp_Guide", T.PowerUp_Guide) };
         tutorialBrick = Brick("Brick_Tutorial_00", T.Brick_Tutorial_00);
@@ -40,6 +42,7 @@ public static partial class GameScene
             WorldBrick(Brick("Brick_Gap", T.Brick_World_00, -1.5f, 1.5f), 1, 0),
             spiked,
             dark,
+            WorldBrick(Brick("Brick_Spit", T.Brick_World_00), 3, 0, (4f, 1f, T.Enemy_Spiter_projectile)),
         };
 
         groupKill = Prefab("Feedback_GroupKill", T.Feedback_GroupKill, "Prefabs/", true);
@@ -86,11 +89,11 @@ public static partial class GameScene
         return go;
     }
 
-    /// <summary>The arrow: a kinematic body moved by its custom physic, a sprite, a trail and the
-    /// trigger child that tells what it touched.</summary>
-    static GameObject Arrow()
+    /// <summary>The arrow (or the troll's stone): a kinematic body moved by its custom physic, a
+    /// sprite, a trail and the trigger child that tells what it touched.</summary>
+    static GameObject Arrow<TW>(string name, T type) where TW : ArrowWeaponController
     {
-        GameObject go = Prefab("Arrow", T.Arrow);
+        GameObject go = Prefab(name, type);
         go.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         Animator.HostAddClipEvent(go.AddComponent<Animator>(), "hidden", 0.3f, "EndOfFadeAnimationEvent");
         go.AddComponent<ArcherArrowCustomPhysic>();
@@ -100,7 +103,22 @@ public static partial class GameScene
         detector.AddComponent<CircleCollider2D>().radius = 0.2f;
         detector.GetComponent<CircleCollider2D>().isTrigger = true;
         detector.AddComponent<ArrowCollisionDetector>();
-        go.AddComponent<ArrowWeaponController>();
+        go.AddComponent<TW>();
+        return go;
+    }
+
+    /// <summary>The spitter's spit: it flies at the archer faster than the world and explodes on
+    /// the archer's body or an arrow; its "Explode" clip ends with OnExplosionFinish.</summary>
+    static GameObject Spit()
+    {
+        GameObject go = Prefab("Enemy_Spiter_projectile", T.Enemy_Spiter_projectile);
+        Animator.HostAddClipEvent(go.AddComponent<Animator>(), "Explode", 0.3f, "OnExplosionFinish");
+        Go("Sprite", go).AddComponent<SpriteRenderer>();
+        go.AddComponent<CircleCollider2D>().radius = 0.3f;
+        go.GetComponent<CircleCollider2D>().isTrigger = true;
+        go.AddComponent<EnemyProjectile>();
+        go.AddComponent<EnemySpiterProjectileCustomPhysic>().AppliedHorizontalSpeed = 0.5f;
+        go.AddComponent<EnemySpiterProjectileWeaponController>();
         return go;
     }
 

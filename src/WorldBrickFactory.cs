@@ -55,8 +55,8 @@ public class WorldBrickFactory
     /// <summary>
     /// Takes each element of the brick's WorldBrickDefinition from the SpawnableElementPool (a
     /// projectile from the ProjectilePool) and puts it at its spawn point. Enemies are registered
-    /// to the brick's EnemiesInBrickManager, so that the brick knows when it is emptied; power-ups and hazards are not. A brick without a
-    /// definition (a tutorial brick) gets nothing.
+    /// to the brick's EnemiesInBrickManager, so that the brick knows when it is emptied; power-ups
+    /// and hazards are not. A brick without a definition (a tutorial brick) gets nothing.
     /// </summary>
     public void InitBrickContent(GameObject brick)
     {

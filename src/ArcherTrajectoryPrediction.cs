@@ -12,6 +12,16 @@ public class ArcherTrajectoryPrediction : MonoBehaviour
     private GameObject predictionPointPrefab;
 
     /// <summary>
+    /// The HUD's trajectory container: the points are made at Awake in a group of this archer's
+    /// under it, where HudColorManager finds them at its Start. Without it, they are made when
+    /// needed under this object.
+    /// </summary>
+    [SerializeField]
+    private Transform predictionPointsContainer;
+
+    private Transform pointsParent;
+
+    /// <summary>
     /// Flight time between two points, scaled by GamePlayVariables' predictionPointsGapFactor.
     /// </summary>
     [SerializeField]
@@ -38,6 +48,19 @@ public class ArcherTrajectoryPrediction : MonoBehaviour
     public bool IsGuidedShotActive;
 
     private List<GameObject> predictionPoints = new List<GameObject>();
+
+    void Awake()
+    {
+        pointsParent = transform;
+        if (predictionPointsContainer != null)
+        {
+            GamePlayVariables variables = GamePlayVariables.Instance;
+            pointsParent = new GameObject(name).transform;
+            pointsParent.SetParent(predictionPointsContainer, false);
+            ShowPoints(Mathf.Max(variables.predictionPointsNumber, variables.GuidedShotPowerUpNbPredicitonPoints) * (1 + variables.MultipleShotPowerUpNbAdditionalShots));
+            ShowPoints(0);
+        }
+    }
 
     void Update()
     {
@@ -94,7 +117,7 @@ public class ArcherTrajectoryPrediction : MonoBehaviour
     {
         while (predictionPoints.Count < count)
         {
-            predictionPoints.Add(Instantiate(predictionPointPrefab, transform));
+            predictionPoints.Add(Instantiate(predictionPointPrefab, pointsParent));
         }
         for (int i = 0; i < predictionPoints.Count; i++)
         {

@@ -12,6 +12,7 @@ public static class SceneRun
     public static void Start(Action<string> seedPrefs = null)
     {
         EngineHost.Reset();
+        UnityEngine.Random.InitState(0);
         string dir = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         Environment.SetEnvironmentVariable("UNITY_PREFS_DIR", dir);
@@ -36,6 +37,7 @@ public static class SceneRun
     {
         PlayerPrefs.SetInt("TUTORIAL_ALREADY_SEEN_PREF", 1);
         GamePlayVariables.Instance.TutorialAlreadySeen = true;
+        GamePlayVariables.Instance.ForceTutorialDisplay = false;
         Play("click MenuUI/TitlePanel/Play", "frames 60");
     }
 }

@@ -200,7 +200,7 @@ public static partial class GameScene
         go.AddComponent<Animator>();
         ShopCard card = go.AddComponent<ShopCard>();
         GameObject gauges = Ui("Gauges", go);
-        Fill(card, "_icon", Img(go, "Icon"), "_SelectedBack", Ui("SelectedBack", go),
+        Fill(card, "_icon", Img(go, "Icon"),
             "_titleTranslate", Txt(go, "Title", "Loading").GetComponent<TranslationByKey>(),
             "_DescriptionTranslate", Txt(go, "Description", "Loading").GetComponent<TranslationByKey>(),
             "_priceTxt", Txt(go, "Price"), "_purchasePriceTxt", Txt(go, "PurchasePrice"), "_hardPriceTxt", Txt(go, "HardPrice"),

@@ -61,7 +61,7 @@ public static partial class GameScene
         GameObject arrowParent = Ui("ArrowParent", go);
         GameObject dotJump = Ui("DotJump", go);
         dotJump.AddComponent<Animator>();
-        Fill(feedback, "_triParent", RectOf(Ui("Tri", go)), "_dot", RectOf(Ui("Dot", go)), "_arrowParent", RectOf(arrowParent),
+        Fill(feedback, "_dot", RectOf(Ui("Dot", go)), "_arrowParent", RectOf(arrowParent),
             "_arrow", RectOf(Ui("Arrow", arrowParent)), "_dotJump", RectOf(dotJump), "_animator", animator, "_canvas", go.GetComponent<Canvas>());
         return go;
     }
@@ -90,7 +90,7 @@ public static partial class GameScene
         Go("ClickSfx", go).AddComponent<AudioSource>();
         Go("DeathSfx", go).AddComponent<AudioSource>();
         Txt(go, "Hint", "TutorialTapToShoot");
-        Fill(mobile, "_fullButton", Btn(go, "Full", null), "_shootLoopAnimator", Anim(go, "ShootLoop"), "_jumpLoopAnimator", Anim(go, "JumpLoop"));
+        Fill(mobile, "_shootLoopAnimator", Anim(go, "ShootLoop"), "_jumpLoopAnimator", Anim(go, "JumpLoop"));
         return go;
     }
 
@@ -215,9 +215,10 @@ public static partial class GameScene
         popUp.SetActive(false);
         Btn(popUp, "Ok", end.OnPopUpRewardHide, "Ok");
         Animator info = PopUp(go, "InfoPopUp");
+        Btn(go, "Next", end.OnClickNextButton, "Next");
         Fill(end, "popUpVideoRewardAnimator", popUp.AddComponent<Animator>(),
             "leaderboardButton", Btn(go, "Leaderboard", end.OnClickLeaderBoard), "retryButton", Btn(go, "Retry", end.OnClickRestart, "Retry"),
-            "quitButton", Btn(go, "Quit", null, "Quit"), "nextButton", Btn(go, "Next", end.OnClickNextButton, "Next"),
+            "quitButton", Btn(go, "Quit", null, "Quit"),
             "shopButton", Btn(go, "Shop", end.OnClickShop, "Shop"), "doublerCoinButton", Btn(go, "Doubler", end.OnClickDoublerCoinButton),
             "currentScoreText", Txt(go, "Score"), "bestScoreText", Txt(go, "Best"), "gainedCoinText", Txt(go, "GainedCoin"),
             "killsCount", Txt(go, "Kills"), "headCount", Txt(go, "Heads"), "specialCount", Txt(go, "Specials"),

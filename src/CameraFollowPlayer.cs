@@ -26,7 +26,7 @@ public class CameraFollowPlayer : MonoBehaviour
     void Start()
     {
         _smoothValue = GamePlayVariables.Instance.defaultLerpSmoothForTargetFollowing;
-        lastLandedPos = GamePlayVariables.Instance.baseGroundYPos;
+        ResetTargetLandedPosition();
     }
 
     void LateUpdate()

@@ -3,9 +3,9 @@ using UnityEngine.Events;
 
 /// <summary>
 /// Moves the character up and down while it is airborne (the state machine enables it only then).
-/// A jump starts at GamePlayVariables' VikingJumpInitialStrength and, for the length of the
-/// character's jump curve, gains VikingJumpAccelerationPerSeconds weighted by the curve; it then
-/// keeps at most VikingCappedJumpStrength, which it is also set to on reaching
+/// A jump starts at GamePlayVariables' VikingJumpInitialStrength and, for the length of its
+/// JumpVerticalForceOverTimeCurve, gains VikingJumpAccelerationPerSeconds weighted by the curve;
+/// it then keeps at most VikingCappedJumpStrength, which it is also set to on reaching
 /// VikingMaxJumpStrength. The world gravity lowers the force each step. Time runs at the
 /// bullet-time coefficient. Passing the top raises OnCharacterFalling.
 /// </summary>
@@ -13,11 +13,6 @@ public class CharacterVerticalMove : MonoBehaviour
 {
     public const string JUMP_ANIMATION = "jump";
     public const string FALL_ANIMATION = "fall";
-
-    /// <summary>
-    /// Which of GamePlayVariables' jump curves this character uses.
-    /// </summary>
-    public enum JumpCurve { viking, nott, crossbow, berserk, oldMan, armored, troll }
 
     [HideInInspector]
     public GameObjectUnityEvent OnCharacterFalling = new GameObjectUnityEvent();
@@ -31,8 +26,6 @@ public class CharacterVerticalMove : MonoBehaviour
     [HideInInspector]
     public bool isDrawing;
 
-    [SerializeField]
-    private JumpCurve jumpCurve = JumpCurve.viking;
     [SerializeField]
     private float drawingGravityFactor = 0.5f;
 
@@ -80,7 +73,7 @@ public class CharacterVerticalMove : MonoBehaviour
 
         if (_isAccelerating)
         {
-            AnimationCurve curve = GetJumpCurve();
+            AnimationCurve curve = variables.JumpVerticalForceOverTimeCurve;
             Keyframe[] keys = curve.keys;
             _jumpTime += deltaTime;
             AppliedForce += variables.VikingJumpAccelerationPerSeconds * curve.Evaluate(_jumpTime) * deltaTime;
@@ -99,28 +92,6 @@ public class CharacterVerticalMove : MonoBehaviour
             _fallLaunched = true;
             OnAnimationLaunchedEvent.Invoke(FALL_ANIMATION, true);
             OnCharacterFalling.Invoke(gameObject);
-        }
-    }
-
-    AnimationCurve GetJumpCurve()
-    {
-        GamePlayVariables variables = GamePlayVariables.Instance;
-        switch (jumpCurve)
-        {
-            case JumpCurve.nott:
-                return variables.nottJumpVerticalForceOverTimeCurve;
-            case JumpCurve.crossbow:
-                return variables.crossbowJumpVerticalForceOverTimeCurve;
-            case JumpCurve.berserk:
-                return variables.berserkJumpVerticalForceOverTimeCurve;
-            case JumpCurve.oldMan:
-                return variables.oldManJumpVerticalForceOverTimeCurve;
-            case JumpCurve.armored:
-                return variables.armoredJumpVerticalForceOverTimeCurve;
-            case JumpCurve.troll:
-                return variables.trollJumpVerticalForceOverTimeCurve;
-            default:
-                return variables.JumpVerticalForceOverTimeCurve;
         }
     }
 }

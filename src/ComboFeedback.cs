@@ -1,3 +1,4 @@
+using SmartLocalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -22,8 +23,8 @@ public class ComboFeedback : MonoBehaviour
 	/// </summary>
 	public void ShowCombo(int consecutiveShots)
 	{
-		_comboText.enabled = consecutiveShots > 1;
-		_comboText.text = "COMBO x" + consecutiveShots;
+		_comboText.gameObject.SetActive(consecutiveShots > 1);
+		_comboText.text = LanguageManager.Instance.GetTextValue("ComboPrefix") + consecutiveShots;
 	}
 
 	void LateUpdate()

@@ -32,17 +32,20 @@ public class InputManager : SingleMonoBehaviour<InputManager>
     }
 
     /// <summary>
-    /// When true the arrow leaves in the drag's direction instead of against it.
+    /// When true the arrow leaves in the drag's direction instead of against it (the saved option).
     /// </summary>
-    public static bool InvertShootDirection { get; set; }
+    public static bool InvertShootDirection
+    {
+        get { return GamePlayVariables.Instance.InvertShootDirection; }
+        set { GamePlayVariables.Instance.InvertShootDirection = value; }
+    }
 
     /// <summary>
-    /// The saved options apply from the start; MenuOptions changes them afterwards.
+    /// The saved side option applies from the start; MenuOptions changes it afterwards.
     /// </summary>
     void Start()
     {
         InvertTapArea = GamePlayVariables.Instance.InverTapArea;
-        InvertShootDirection = GamePlayVariables.Instance.InvertShootDirection;
     }
 
     /// <summary>

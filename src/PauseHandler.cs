@@ -37,11 +37,9 @@ public class PauseHandler : MonoBehaviour
 
 	void Start()
 	{
-		if (menuDebug != null) {
-			menuDebug.difficulty.onValueChanged.AddListener(OnDebugDifficultyChanged);
-			menuDebug.invincible.onValueChanged.AddListener(OnInvincibleChange.Invoke);
-			menuDebug.comboChange.onEndEdit.AddListener(OnDebugComboEdited);
-		}
+		menuDebug.difficulty.onValueChanged.AddListener(OnDebugDifficultyChanged);
+		menuDebug.invincible.onValueChanged.AddListener(OnInvincibleChange.Invoke);
+		menuDebug.comboChange.onEndEdit.AddListener(OnDebugComboEdited);
 	}
 
 	/// <summary>
@@ -61,9 +59,7 @@ public class PauseHandler : MonoBehaviour
 	{
 		inPause = true;
 		pauseMenu.gameObject.SetActive(true);
-		if (menuDebug != null) {
-			menuDebug.gameObject.SetActive(GamePlayVariables.Instance.debugMode);
-		}
+		menuDebug.gameObject.SetActive(GamePlayVariables.Instance.debugMode);
 		OnPause.Invoke();
 	}
 
@@ -71,9 +67,7 @@ public class PauseHandler : MonoBehaviour
 	{
 		inPause = false;
 		pauseMenu.gameObject.SetActive(false);
-		if (menuDebug != null) {
-			menuDebug.gameObject.SetActive(false);
-		}
+		menuDebug.gameObject.SetActive(false);
 		OnResume.Invoke();
 	}
 
@@ -86,13 +80,10 @@ public class PauseHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Shows the run's current values in the debug panel when there is one.
+	/// Shows the run's current values in the debug panel.
 	/// </summary>
 	public void UpdateValue(int difficulty, int combo, IDictionary<string, object> stats)
 	{
-		if (menuDebug == null) {
-			return;
-		}
 		menuDebug.difficulty.value = difficulty;
 		menuDebug.comboChange.text = combo.ToString();
 		menuDebug.invincible.isOn = GamePlayVariables.Instance.invincible;

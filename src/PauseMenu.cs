@@ -44,9 +44,9 @@ public class PauseMenu : MonoBehaviour
 			_runCounterTexts[i].text = counters[i].ToString();
 		}
 
-		for (int i = 0; i < _objectiveList.Count; i++)
+		for (int i = 0; i < _currentObjectives.Count; i++)
 		{
-			_objectiveList[i].Init(i < _currentObjectives.Count ? _currentObjectives[i].data : null);
+			_objectiveList[i].Init(_currentObjectives[i].data);
 			_objectiveList[i].SetUIText(true);
 			if (_objectiveList[i].data != null)
 			{

@@ -40,17 +40,8 @@ public class PerformanceLevel : MonoBehaviour
         {
             return;
         }
-        int[] steps = GamePlayVariables.Instance.performanceTimeSteps;
-        float points = PerformancePoints();
-        int level = GamePlayVariables.Instance.StartingPerformanceLevel;
-        for (int i = level + 1; i < steps.Length; i++)
-        {
-            if (points >= steps[i])
-            {
-                level = i;
-            }
-        }
-        SetLevel(level);
+        SetLevel(Mathf.Max(GamePlayVariables.Instance.StartingPerformanceLevel,
+            ScoringModel.StepIndex(PerformancePoints(), GamePlayVariables.Instance.performanceTimeSteps)));
     }
 
     /// <summary>

@@ -27,14 +27,12 @@ public class PowerUpPanel : MonoBehaviour
 	float[] _remainingTimes = new float[4];
 
 	/// <summary>
-	/// Shows the panel of this power-up with the time it has left.
+	/// Shows the panel of this power-up; Update counts its time down.
 	/// </summary>
 	public void UpdatePowerUpPanel(PowerUpTypes type, float remainingTime)
 	{
-		int i = (int)type;
-		_remainingTimes[i] = remainingTime;
-		_panels[i].SetActive(remainingTime > 0);
-		_timeTexts[i].text = Mathf.CeilToInt(remainingTime).ToString();
+		_remainingTimes[(int)type] = remainingTime;
+		_panels[(int)type].SetActive(remainingTime > 0);
 	}
 
 	public void HideAllPowerUp()

@@ -50,14 +50,9 @@ public class ReviveMenu : MonoBehaviour
 	/// </summary>
 	public void OnClickPay()
 	{
-		int price = GamePlayVariables.Instance.currentRevivePrice;
-		if (GameManager.singleton.TotalCoin < price)
-		{
-			return;
-		}
 		SetButtons(false);
 		GameManager.singleton.OnCoinUpdatedFinishEvent.AddListener(OnPaymentCounted);
-		GameManager.singleton.PayToRevive(price);
+		GameManager.singleton.PayToRevive(GamePlayVariables.Instance.currentRevivePrice);
 	}
 
 	public void OnClickVideo()
@@ -68,7 +63,6 @@ public class ReviveMenu : MonoBehaviour
 
 	public void OnClickCancel()
 	{
-		SetButtons(false);
 		gameObject.SetActive(false);
 		GameManager.singleton.OnCancelRevive();
 	}

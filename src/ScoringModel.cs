@@ -280,14 +280,12 @@ public class ScoringModel : MonoBehaviour
             scoreUpdate.actionKeys.Add(SCORING_ACTION_BASE_KILL);
         }
 
-        bool special = false;
         if (actionScoringData.jumpShot)
         {
             points *= variables.jumpshotMultiplier;
             jumpRunCounter++;
             AddToTotal(SCORING_ACTION_JUMPSHOT_PREFIX, 1);
             scoreUpdate.actionKeys.Add(SCORING_ACTION_JUMPSHOT_PREFIX);
-            special = true;
         }
         if (actionScoringData.backwardShot)
         {
@@ -295,14 +293,12 @@ public class ScoringModel : MonoBehaviour
             reverseRunCounter++;
             AddToTotal(SCORING_ACTION_BACKWARDSHOT_PREFIX, 1);
             scoreUpdate.actionKeys.Add(SCORING_ACTION_BACKWARDSHOT_PREFIX);
-            special = true;
         }
         if (actionScoringData.quickShot)
         {
             points *= variables.quickShotMultiplier;
             quickRunCounter++;
             scoreUpdate.actionKeys.Add(SCORING_ACTION_QUICKSHOT_PREFIX);
-            special = true;
         }
 
         // The first distance step is a close shot, the last a long shot.
@@ -321,9 +317,9 @@ public class ScoringModel : MonoBehaviour
             }
             AddToTotal(SCORING_ACTION_LONGSHOT_PREFIX[distanceStep], 1);
             scoreUpdate.actionKeys.Add(SCORING_ACTION_LONGSHOT_PREFIX[distanceStep]);
-            special = true;
         }
-        if (special)
+        // A special shot has a key besides its base one.
+        if (scoreUpdate.actionKeys.Count > 1)
         {
             specialRunCounter++;
         }
@@ -397,7 +393,7 @@ public class ScoringModel : MonoBehaviour
     /// <summary>
     /// The highest index whose step the value reaches (0 when it reaches none).
     /// </summary>
-    static int StepIndex(float value, IList<int> steps)
+    public static int StepIndex(float value, IList<int> steps)
     {
         int index = 0;
         for (int i = 0; i < steps.Count; i++)

@@ -59,9 +59,7 @@ public class ScoringViewManager : MonoBehaviour
 
 	int _nextFeedback;
 	int _nextCoin;
-	int _runCoin;
 	int _displayedCoin;
-	List<string> _history = new List<string>();
 	Dictionary<GameObject, float> _hideTimes = new Dictionary<GameObject, float>();
 
 	public void UpdateCurrentScore(ScoringModel.ScoreUpdate scoreUpdate)
@@ -97,15 +95,13 @@ public class ScoringViewManager : MonoBehaviour
 		feedback.GetComponent<RectTransform>().anchoredPosition = pos;
 		ShowFor(feedback.gameObject, _feedbackDuration);
 
-		_history.Insert(0, label + " +" + scoreUpdate.actionScore);
-		if (_history.Count > _historyTexts.Count) {
-			_history.RemoveAt(_history.Count - 1);
-		}
-		for (int i = 0; i < _history.Count; i++)
+		for (int i = _historyTexts.Count - 1; i > 0; i--)
 		{
-			_historyTexts[i].text = _history[i];
-			_historyTexts[i].gameObject.SetActive(true);
+			_historyTexts[i].text = _historyTexts[i - 1].text;
+			_historyTexts[i].gameObject.SetActive(_historyTexts[i - 1].gameObject.activeSelf);
 		}
+		_historyTexts[0].text = label + " +" + scoreUpdate.actionScore;
+		_historyTexts[0].gameObject.SetActive(true);
 
 		if (scoreUpdate.isHeadshot) {
 			OnHeadShotEvent.Invoke();
@@ -136,12 +132,10 @@ public class ScoringViewManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The coins are the run's at once; the counter takes them when their icon, flying from pos
-	/// in the world, reaches it.
+	/// The counter takes the coins when their icon, flying from pos in the world, reaches it.
 	/// </summary>
 	public void SpawnCoin(int coinValue, Vector3 pos)
 	{
-		_runCoin += coinValue;
 		Transform coin = _coins[_nextCoin];
 		_nextCoin = (_nextCoin + 1) % _coins.Count;
 		StartCoroutine(CoinFlight(coin, Camera.main.WorldToScreenPoint(pos), coinValue));
@@ -163,13 +157,13 @@ public class ScoringViewManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// At a death the counter takes the coins still flying at once.
+	/// At a death the counter takes the coins still flying at once: the run's coins.
 	/// </summary>
 	public void OnGameOverSetCoinEvent()
 	{
 		StopAllCoroutines();
-		_displayedCoin = _runCoin;
-		coinText.text = _runCoin.ToString();
+		_displayedCoin = GameManager.singleton.GetComponent<ScoringModel>().currentCoin;
+		coinText.text = _displayedCoin.ToString();
 	}
 
 	public void HideAllCoin()
@@ -183,7 +177,6 @@ public class ScoringViewManager : MonoBehaviour
 
 	public void HideAllHistory()
 	{
-		_history.Clear();
 		foreach (Text historyText in _historyTexts)
 		{
 			historyText.gameObject.SetActive(false);

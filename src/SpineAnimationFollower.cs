@@ -2,17 +2,11 @@ using UnityEngine;
 
 /// <summary>
 /// A skeleton part that plays the animations the character launches. There is no Spine runtime:
-/// the animation is kept by name and played as the state of the Animator beside it.
+/// each animation is played by name as a state of the Animator beside it (looping is the clip's).
 /// </summary>
 [RequireComponent(typeof(Animator))]
 public class SpineAnimationFollower : MonoBehaviour
 {
-    /// <summary>
-    /// The animation playing now, and whether it loops.
-    /// </summary>
-    public string AnimationName { get; private set; }
-    public bool Loop { get; private set; }
-
     private Animator _animator;
 
     void Awake()
@@ -22,8 +16,6 @@ public class SpineAnimationFollower : MonoBehaviour
 
     public void SetAnimation(string animationName, bool loop)
     {
-        AnimationName = animationName;
-        Loop = loop;
         _animator.Play(animationName);
     }
 }

@@ -258,13 +258,7 @@ namespace AdsManagement
         /// </summary>
         public void ShowBanner(IronSourceBannerSize size, IronSourceBannerPosition position, Action<AdEvent> onEvent)
         {
-            if (haveBanner)
-            {
-                return;
-            }
-            haveBanner = true;
-            bannerEventAction = onEvent;
-            IronSource.Agent.loadBanner(size, position);
+            ShowBanner(null, size, position, onEvent);
         }
 
         public void ShowBanner(string placementId, IronSourceBannerSize size, IronSourceBannerPosition position, Action<AdEvent> onEvent)

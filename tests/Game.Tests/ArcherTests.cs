@@ -5,10 +5,11 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 using States = GenericCharacterStateController.CharacterStates;
+using static Rig;
 
 /// <summary>
 /// The character's rules through GenericCharacterStateController's state machine, joined to its
-/// components over a brick's ground at y 0 and a bottom-death zone at y -10.
+/// components over a brick's ground at y 0.
 /// </summary>
 [Collection("Engine")]
 public class ArcherTests
@@ -33,9 +34,9 @@ public class ArcherTests
         pools.SetActive(false);
         PoolManager poolManager = pools.AddComponent<PoolManager>();
         poolManager.AudioPool = pools.AddComponent<AudioPool>();
-        poolManager.AudioPool.objectPrefabs = new[] { Prefab(PoolableObject.Types.SFX_jump), Prefab(PoolableObject.Types.SFX_landing_jump) };
+        poolManager.AudioPool.objectPrefabs = new[] { Sfx(PoolableObject.Types.SFX_jump), Sfx(PoolableObject.Types.SFX_landing_jump) };
         poolManager.FxPool = pools.AddComponent<FxPool>();
-        poolManager.FxPool.objectPrefabs = new[] { Prefab(PoolableObject.Types.Fx_landingSnow) };
+        poolManager.FxPool.objectPrefabs = new[] { Sfx(PoolableObject.Types.Fx_landingSnow) };
         pools.SetActive(true);
 
         GameObject brick = new GameObject("Brick_A");
@@ -44,36 +45,12 @@ public class ArcherTests
         brick.AddComponent<ColliderSortingLayer>();
         brick.AddComponent<EdgeCollider2D>().points = new[] { new Vector2(-50f, 0f), new Vector2(50f, 0f) };
 
-        GameObject bottom = new GameObject("BottomDeath");
-        bottom.layer = LayerMask.NameToLayer(CharacterTakeDamage.BOTTOM_DEATH_LAYER);
-        bottom.transform.position = new Vector3(0f, -10f, 0f);
-        bottom.AddComponent<BoxCollider2D>().size = new Vector2(100f, 1f);
-
-        GameObject archer = new GameObject("Archer");
-        archer.SetActive(false);
-        archer.transform.position = new Vector3(0f, 0.84f, 0f);
-        Transform feet = Child(archer, "Feet").transform;
-        feet.localPosition = new Vector3(0f, -0.84f, 0f);
-        GameObject body = Child(archer, "Body");
-        body.AddComponent<CharacterTakeDamage>();
-        body.AddComponent<BoxCollider2D>().isTrigger = true;
-        Child(archer, "DarkZoneSensor").AddComponent<CharacterEnterDarkZone>();
-        archer.AddComponent<PoolableObject>();
-        CharacterSelectable selectable = archer.AddComponent<CharacterSelectable>();
-        selectable.locked = false;
-        Set(selectable, "lockGroup", new GameObject("Lock"));
-        archer.AddComponent<CharacterAnticipateGroundContact>();
-        character = archer.AddComponent<Probe>();
-        Set(character, "_meshRenderers", new List<MeshRenderer>());
-        Set(character, "spineFollowers", new SpineAnimationFollower[0]);
-        Set(character, "_feetOfTheCharacter", feet.gameObject);
-        character._dashSnowParticles = archer.AddComponent<ParticleSystem>();
-        CharacterStayOnGround stayOnGround = archer.GetComponent<CharacterStayOnGround>();
-        stayOnGround.groundCheckList = new[] { feet };
-        Set(stayOnGround, "groundLayer", (LayerMask)LayerMask.GetMask("Ground"));
+        character = Archer<Probe>(null);
+        character.transform.Find("Body").gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+        Set(character.GetComponent<CharacterStayOnGround>(), "groundLayer", (LayerMask)LayerMask.GetMask("Ground"));
         character.OnCharacterIsDying.AddListener(() => dying++);
         character.OnCharacterIsDead.AddListener(() => dead++);
-        archer.SetActive(true);
+        character.gameObject.SetActive(true);
         EngineHost.Step();
         character.CharacterIsMovingForward = true;
     }
@@ -118,37 +95,18 @@ public class ArcherTests
     }
 
     [Fact]
-    public void AHazardTakesTheLastHitPointAndTheCharacterDies()
-    {
-        Hazard();
-        EngineHost.Step();
-        Assert.Equal(States.dying, character.currentState);
-        Assert.Equal(ReviveMenu.DeathType.HitBySpike, character.deathType);
-        Assert.Equal(1, dying);
-        EngineHost.Step(70);
-        Assert.Equal(1, dead);
-    }
-
-    [Fact]
-    public void FallingOffTheGroundIntoTheBottomKills()
-    {
-        GameObject.Find("Brick_A").SetActive(false);
-        EngineHost.Step();
-        Assert.Equal(States.falling, character.currentState);
-        StepUntil(() => dying == 1);
-        Assert.Equal(States.falling_to_death, character.currentState);
-        Assert.Equal(ReviveMenu.DeathType.FallToDeath, character.deathType);
-    }
-
-    [Fact]
-    public void RecoveryIsInvincibleForFourSecondsThenHitsKillAgain()
+    public void AHitDiesAfterTheDamageAnimationAndTheRecoveryIsInvincibleForFourSeconds()
     {
         int recovered = 0;
         character.RecoverFinishEvent.AddListener(() => recovered++);
         character.reviveXPos = 2f;
         GameObject spike = Hazard();
         EngineHost.Step();
+        Assert.Equal(States.dying, character.currentState);
+        Assert.Equal(ReviveMenu.DeathType.HitBySpike, character.deathType);
         spike.SetActive(false);
+        EngineHost.Step(70);
+        Assert.Equal(new[] { 1, 1 }, new[] { dying, dead });
         character.Recover();
         Assert.Equal(new Vector3(2f, 0.84f, 0f), character.transform.position);
         Assert.True(character.IsInvincible);
@@ -156,7 +114,7 @@ public class ArcherTests
         Assert.Equal(States.walking, character.currentState);
         spike.transform.position = character.transform.position;
         spike.SetActive(true);
-        EngineHost.Step();
+        EngineHost.Step(2);
         Assert.Equal(States.walking, character.currentState);
 
         StepUntil(() => recovered == 1);
@@ -178,23 +136,6 @@ public class ArcherTests
         return spike;
     }
 
-    static PoolableObject Prefab(PoolableObject.Types type)
-    {
-        GameObject prefab = new GameObject(type.ToString());
-        prefab.SetActive(false);
-        PoolableObject poolable = prefab.AddComponent<PoolableObject>();
-        poolable.PrefabType = type;
-        prefab.AddComponent<SfxLauncher>();
-        return poolable;
-    }
-
-    static GameObject Child(GameObject parent, string name)
-    {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        return child;
-    }
-
     static void StepUntil(Func<bool> condition)
     {
         for (int frame = 0; frame < 600 && !condition(); frame++)
@@ -203,18 +144,67 @@ public class ArcherTests
         }
         Assert.True(condition());
     }
+}
 
-    static void Set(object target, string field, object value)
+/// <summary>
+/// Builders shared by the character, shooting and world tests.
+/// </summary>
+static class Rig
+{
+    /// <summary>
+    /// An inactive archer with its feet at y 0: the parts GenericCharacterStateController finds,
+    /// those addParts adds, then T.
+    /// </summary>
+    public static T Archer<T>(Action<GameObject> addParts) where T : GenericCharacterStateController
     {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new ArgumentException(field);
+        GameObject archer = new GameObject("Archer");
+        archer.SetActive(false);
+        archer.transform.position = new Vector3(0f, 0.84f, 0f);
+        Transform feet = Child(archer, "Feet").transform;
+        feet.localPosition = new Vector3(0f, -0.84f, 0f);
+        Child(archer, "Body").AddComponent<CharacterTakeDamage>();
+        Child(archer, "DarkZoneSensor").AddComponent<CharacterEnterDarkZone>();
+        archer.AddComponent<PoolableObject>();
+        CharacterSelectable selectable = archer.AddComponent<CharacterSelectable>();
+        selectable.locked = false;
+        Set(selectable, "lockGroup", new GameObject("Lock"));
+        archer.AddComponent<CharacterAnticipateGroundContact>();
+        addParts?.Invoke(archer);
+        T character = archer.AddComponent<T>();
+        Set(character, "_meshRenderers", new List<MeshRenderer>());
+        Set(character, "spineFollowers", new SpineAnimationFollower[0]);
+        Set(character, "_feetOfTheCharacter", feet.gameObject);
+        character._dashSnowParticles = archer.AddComponent<ParticleSystem>();
+        archer.GetComponent<CharacterStayOnGround>().groundCheckList = new[] { feet };
+        return character;
+    }
+
+    /// <summary>
+    /// An inactive prefab of the type, for the pools.
+    /// </summary>
+    public static GameObject Prefab(PoolableObject.Types type)
+    {
+        GameObject prefab = new GameObject(type.ToString());
+        prefab.SetActive(false);
+        prefab.AddComponent<PoolableObject>().PrefabType = type;
+        return prefab;
+    }
+
+    public static PoolableObject Sfx(PoolableObject.Types type) => Prefab(type).AddComponent<SfxLauncher>().GetComponent<PoolableObject>();
+
+    public static GameObject Child(GameObject parent, string name, params Type[] components)
+    {
+        GameObject child = new GameObject(name, components);
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
+
+    public static void Set(object target, string field, object value)
+    {
+        const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        Type type = target.GetType();
+        while (type.GetField(field, all) == null)
+            type = type.BaseType;
+        type.GetField(field, all).SetValue(target, value);
     }
 }

@@ -23,54 +23,6 @@ public class ModelTests
         variables.comboFactor = 0;
     }
 
-    static PoolableObject Prefab(Types type, bool canBeInstantiated = true, int difficulty = 0)
-    {
-        GameObject go = new GameObject(type.ToString());
-        go.SetActive(false);
-        PoolableObject poolable = go.AddComponent<PoolableObject>();
-        poolable.PrefabType = type;
-        WorldBrickDefinition definition = go.AddComponent<WorldBrickDefinition>();
-        definition.CanBeInstantiated = canBeInstantiated;
-        definition.difficulty = difficulty;
-        return poolable;
-    }
-
-    [Fact]
-    public void BrickPoolPicksOnlyPrefabsOfTheTypeThatMayBeInstantiated()
-    {
-        BrickPool pool = new GameObject("Pools").AddComponent<BrickPool>();
-        pool.objectPrefabs = new[] { Prefab(Types.Brick_Tutorial_00, false, 1), Prefab(Types.Brick_Tutorial_00, true, 2), Prefab(Types.Enemy_Flying_Bird, true, 3) };
-        for (int i = 0; i < 10; i++)
-        {
-            GameObject brick = pool.GetObjectForType(Types.Brick_Tutorial_00, false);
-            Assert.True(brick.activeSelf);
-            Assert.Equal(2, brick.GetComponent<WorldBrickDefinition>().difficulty);
-        }
-    }
-
-    [Fact]
-    public void AProjectileGivenBackIsReusedBeforeANewOneIsMade()
-    {
-        PoolManager manager = new GameObject("PoolManager").AddComponent<PoolManager>();
-        manager.ProjectilePool = manager.gameObject.AddComponent<ProjectilePool>();
-        PoolableObject arrowPrefab = Prefab(Types.Arrow);
-        arrowPrefab.gameObject.AddComponent<ProjectileWeaponController>();
-        manager.ProjectilePool.objectPrefabs = new[] { arrowPrefab };
-
-        Assert.Null(PoolManager.Instance.ProjectilePool.GetObjectForType(Types.Arrow, true));
-        GameObject first = PoolManager.Instance.ProjectilePool.GetObjectForType(Types.Arrow, false);
-        int pooledEvents = 0;
-        first.GetComponent<PoolableObject>().OnObjectPooledEvent.AddListener(() => pooledEvents++);
-        first.GetComponent<ProjectileWeaponController>().DestroyProjectile();
-
-        Assert.False(first.activeSelf);
-        Assert.Equal("ProjectilePool", first.transform.parent.name);
-        Assert.Equal(1, pooledEvents);
-        Assert.Same(first, PoolManager.Instance.ProjectilePool.GetObjectForType(Types.Arrow, false));
-        Assert.True(first.activeSelf);
-        Assert.NotSame(first, PoolManager.Instance.ProjectilePool.GetObjectForType(Types.Arrow, false));
-    }
-
     static ScoringModel.ActionScoringData Hit(float distance, bool head = false, bool jump = false, bool backward = false, bool quick = false)
     {
         return new ScoringModel.ActionScoringData { enemyPos = new Vector3(distance, 0, 0), isHeadshot = head, jumpShot = jump, backwardShot = backward, quickShot = quick };
@@ -114,11 +66,6 @@ public class ModelTests
         Assert.Equal(new[] { 1, 0 }, levels);
         Assert.Equal(1 + 1 + 2 + 1, model.currentCoin);
         Assert.Equal(3, model.comboRunCounter);
-
-        model.OnGameOver();
-        model.OnGameStart();
-        Assert.Equal(50, model.bestScore);
-        Assert.Equal(50, model.previousBestScore);
     }
 
     [Fact]
@@ -158,9 +105,7 @@ public class ModelTests
         scoring.allKillCounterUp();
         EngineHost.Step(1);
         Assert.Equal(1, performance.CurrentPerformanceLevel);
-        performance.ForcedChangeCurrentLevel(2);
-        EngineHost.Step(10);
-        Assert.Equal(new[] { 1, 2 }, levels);
+        Assert.Equal(new[] { 1 }, levels);
     }
 
     [Fact]

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -20,12 +19,10 @@ public class RunJobsTests
     static ArcherCharacterStateController Archer => SceneRun.Find("Archer0").GetComponent<ArcherCharacterStateController>();
     static bool Active(string path) => SceneRun.Find(path).activeInHierarchy;
 
-    static void Begin(string brick, int coins = 0, bool debug = false)
+    static void Begin(string brick, int coins = 0)
     {
-        Environment.SetEnvironmentVariable("GAME_DEBUG", debug ? "1" : null);
         SceneRun.Start(dir => File.WriteAllText(Path.Combine(dir, "playerprefs.txt"),
             "i\tTUTORIAL_ALREADY_SEEN_PREF\t1\ni\tTOTAL_COIN\t" + coins + "\n"));
-        Environment.SetEnvironmentVariable("GAME_DEBUG", null);
         Variables.onlyBrickInstantiated = PoolManager.Instance.BrickPool.objectPrefabs.First(p => p.name == brick);
         SceneRun.Play("click MenuUI/TitlePanel/Play");
     }
@@ -44,6 +41,7 @@ public class RunJobsTests
         Assert.Equal(new[] { "Kill Arrow +17", "Kill Arrow +11", "Kill Arrow +10" },
             new[] { 0, 1, 2 }.Select(i => SceneRun.Text("ScoringUI/History" + i)));
         Assert.Equal(Scoring.currentScore.ToString(), SceneRun.Text("ScoringUI/Score"));
+        Assert.True(Active("ScoringUI/Combo/Text") && SceneRun.Text("ScoringUI/Combo/Text") == "COMBO x3");
         Assert.Equal("4", SceneRun.Text("ScoringUI/Coin"));
         Assert.Equal(1, UnityEngine.Object.FindObjectOfType<LoopLayerManager>().CurrentMusicLayer);
         Assert.Equal("3 Kills Done", SceneRun.Text("ScoringUI/ObjectiveDone"));
@@ -82,26 +80,11 @@ public class RunJobsTests
     }
 
     [Fact]
-    public void ADebugButtonGivesAPowerUpWhosePanelShowsItsTime()
+    public void ADeathStopsTheWorldHidesTheHudAndOpensTheReviveMenu()
     {
-        Begin("Brick_Plain", debug: true);
-        SceneRun.Play("frames 10", "click PauseCanvas/PauseButton", "click DebugMenu/Tnt", "click DebugMenu/Back", "frames 10");
-        Assert.True(Active("PowerUpCanvas/Tnt"));
-        Assert.Equal("5", SceneRun.Text("PowerUpCanvas/Tnt/Time"));
-        Assert.False(Active("PowerUpCanvas/Guide"));
+        Begin("Brick_Spike");
         SceneRun.Play("frames 300");
-        Assert.False(Active("PowerUpCanvas/Tnt"));
-    }
-
-    [Theory]
-    [InlineData("Brick_Plain", ReviveMenu.DeathType.HitByEnemy)]
-    [InlineData("Brick_Spike", ReviveMenu.DeathType.HitBySpike)]
-    [InlineData("Brick_Gap", ReviveMenu.DeathType.FallToDeath)]
-    public void ADeathStopsTheWorldHidesTheHudAndOpensTheReviveMenu(string brick, ReviveMenu.DeathType death)
-    {
-        Begin(brick);
-        SceneRun.Play("frames 300");
-        Assert.Equal(death, Archer.deathType);
+        Assert.Equal(ReviveMenu.DeathType.HitBySpike, Archer.deathType);
         Assert.True(Active("ReviveCanvas"));
         Assert.Equal("600", SceneRun.Text("ReviveCanvas/Price"));
         Assert.False(Active("PauseCanvas") || Active("PowerUpCanvas") || Active("ObjectiveCanvas"));

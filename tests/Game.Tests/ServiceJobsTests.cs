@@ -195,7 +195,7 @@ public class ServiceJobsTests
     }
 
     [Fact]
-    public void ARunSendsItsAnalyticsAndTheRetryShowsTheInterstitial()
+    public void ARunSendsItsAnalyticsAndTheRetryShowsTheInterstitialUnlessAdsAreRemoved()
     {
         SceneRun.Start(d => Seen(d));
         GamePlayVariables.Instance.onlyBrickInstantiated = Resources.Load<GameObject>("Prefabs/Brick_Plain").GetComponent<PoolableObject>();
@@ -206,12 +206,18 @@ public class ServiceJobsTests
         {
             SceneRun.StartRun();
             SceneRun.Play("pause on", "click PauseMenu/Resume");
-            for (int i = 0; i < 40 && !Active("ReviveCanvas"); i++) SceneRun.Play("frames 30");
-            SceneRun.Play("click ReviveCanvas/Cancel", "frames 400", "click EndScreen/Retry", "frames 200"); // the interstitial plays to its end
+            for (int run = 0; run < 2; run++)
+            {
+                for (int i = 0; i < 40 && !Active("ReviveCanvas"); i++) SceneRun.Play("frames 30");
+                SceneRun.Play("click ReviveCanvas/Cancel", "frames 400", "click EndScreen/Retry", "frames 200"); // the interstitial plays to its end
+                GamePlayVariables.Instance.NoAdsActive = true;
+            }
         }
         finally { Console.SetOut(console); }
         string text = log.ToString();
         Assert.All(new[] { "design Game:start", "CustomEvent focusLost {deaths=0}", "design GameOver:DeathType:", "CustomEvent gameOver {kills=",
             "resource Source 0 Coins Reward:endOfGame", "design Ads:Interstitial:Opened" }, e => Assert.Contains(e, text));
+        // Two runs ended; the second retry, ads removed, showed none.
+        Assert.Equal(new[] { 2, 1 }, new[] { "CustomEvent gameOver", "Ads:Interstitial:Opened" }.Select(e => text.Split(e).Length - 1));
     }
 }

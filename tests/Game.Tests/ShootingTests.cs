@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using T = PoolableObject.Types;
+using static Rig;
 
 /// <summary>
 /// Shooting and enemies: the shot area's drag through ArcherBowStateController, arrows from the
@@ -36,7 +36,7 @@ public class ShootingTests
         poolManager.SpawnableElementPool = pools.AddComponent<SpawnableElementPool>();
         poolManager.SpawnableElementPool.objectPrefabs = new PoolableObject[0];
         poolManager.ProjectilePool = pools.AddComponent<ProjectilePool>();
-        GameObject arrow = Prefab(T.Arrow).gameObject;
+        GameObject arrow = Prefab(T.Arrow);
         arrow.AddComponent<Rigidbody2D>().bodyType = RigidbodyType2D.Kinematic;
         arrow.AddComponent<TrailRenderer>();
         arrow.AddComponent<Animator>();
@@ -179,66 +179,25 @@ public class ShootingTests
     }
 
     /// <summary>
-    /// The archer as ArcherTests builds it, with its bow, in the air.
+    /// The archer of Rig.Archer with its bow, in the air.
     /// </summary>
     static ArcherBowStateController Archer()
     {
-        GameObject archer = new GameObject("Archer");
-        archer.SetActive(false);
-        archer.transform.position = new Vector3(0f, 0.84f, 0f);
-        Transform feet = Child(archer, "Feet").transform;
-        feet.localPosition = new Vector3(0f, -0.84f, 0f);
-        Child(archer, "Body").AddComponent<CharacterTakeDamage>();
-        Child(archer, "DarkZoneSensor").AddComponent<CharacterEnterDarkZone>();
-        archer.AddComponent<PoolableObject>();
-        CharacterSelectable selectable = archer.AddComponent<CharacterSelectable>();
-        selectable.locked = false;
-        Set(selectable, "lockGroup", new GameObject("Lock"));
-        archer.AddComponent<CharacterAnticipateGroundContact>();
-        Set(archer.AddComponent<ArcherDualAnimation>(), "upperBody", Child(archer, "Upper").transform);
-        archer.AddComponent<ArcherBowScript>();
-        ArcherTrajectoryPrediction prediction = archer.AddComponent<ArcherTrajectoryPrediction>();
-        Set(prediction, "predictionPointPrefab", new GameObject("Point"));
-        ArcherCharacterStateController character = archer.AddComponent<ArcherCharacterStateController>();
-        ArcherBowStateController bowState = archer.GetComponent<ArcherBowStateController>();
+        ArcherTrajectoryPrediction prediction = null;
+        ArcherCharacterStateController character = Archer<ArcherCharacterStateController>(archer =>
+        {
+            Set(archer.AddComponent<ArcherDualAnimation>(), "upperBody", Child(archer, "Upper").transform);
+            archer.AddComponent<ArcherBowScript>();
+            prediction = archer.AddComponent<ArcherTrajectoryPrediction>();
+            Set(prediction, "predictionPointPrefab", new GameObject("Point"));
+        });
+        ArcherBowStateController bowState = character.GetComponent<ArcherBowStateController>();
         Set(bowState, "archerTrajectoryPredictionScript", prediction);
-        Set(character, "_meshRenderers", new List<MeshRenderer>());
-        Set(character, "spineFollowers", new SpineAnimationFollower[0]);
-        Set(character, "_feetOfTheCharacter", feet.gameObject);
-        character._dashSnowParticles = archer.AddComponent<ParticleSystem>();
-        CharacterStayOnGround stayOnGround = archer.GetComponent<CharacterStayOnGround>();
-        stayOnGround.groundCheckList = new[] { feet };
-        archer.SetActive(true);
+        character.gameObject.SetActive(true);
         EngineHost.Step();
         character.ControllerPlayerCanInputTouch = true;
         character.ControllerPlayerCanShoot = true;
         return bowState;
     }
 
-    static PoolableObject Prefab(T type)
-    {
-        GameObject prefab = new GameObject(type.ToString());
-        prefab.SetActive(false);
-        PoolableObject poolable = prefab.AddComponent<PoolableObject>();
-        poolable.PrefabType = type;
-        return poolable;
-    }
-
-    static PoolableObject Sfx(T type) => Prefab(type).gameObject.AddComponent<SfxLauncher>().GetComponent<PoolableObject>();
-
-    static GameObject Child(GameObject parent, string name, params Type[] components)
-    {
-        GameObject child = new GameObject(name, components);
-        child.transform.SetParent(parent.transform, false);
-        return child;
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-        Type type = target.GetType();
-        while (type.GetField(field, all) == null)
-            type = type.BaseType;
-        type.GetField(field, all).SetValue(target, value);
-    }
 }

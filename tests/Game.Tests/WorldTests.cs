@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Types = PoolableObject.Types;
+using static Rig;
 
 /// <summary>
 /// The world's rules through WorldStateController, the calls GameManager makes on it: bricks 10
@@ -65,14 +65,6 @@ public class WorldTests
         EngineHost.Step();
     }
 
-    static GameObject Prefab(Types type)
-    {
-        GameObject prefab = new GameObject(type.ToString());
-        prefab.SetActive(false);
-        prefab.AddComponent<PoolableObject>().PrefabType = type;
-        return prefab;
-    }
-
     static PoolableObject Brick(Types type, int difficulty)
     {
         GameObject brick = Prefab(type);
@@ -87,19 +79,6 @@ public class WorldTests
         definition.spawnPoints = new[] { point.transform };
         definition.spawnableElementTypes = new[] { Types.Enemy_Flying_Bird };
         return brick.GetComponent<PoolableObject>();
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
     }
 
     static Transform At(float x)

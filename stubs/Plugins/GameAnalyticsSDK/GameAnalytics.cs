@@ -11,7 +11,6 @@ namespace GameAnalyticsSDK
         static void Print(string s) => Console.WriteLine("[GameAnalytics] " + s);
         static string F(float v) => v.ToString(CultureInfo.InvariantCulture);
 
-        public static void Initialize() => Print("initialized");
         public static void NewDesignEvent(string eventName) => Print("design " + eventName);
         public static void NewDesignEvent(string eventName, float eventValue) => Print("design " + eventName + " = " + F(eventValue));
 

@@ -10,17 +10,11 @@ public enum IronSourceBannerPosition { TOP = 1, BOTTOM = 2 }
 public class IronSourceBannerSize
 {
     public static readonly IronSourceBannerSize BANNER = new IronSourceBannerSize("BANNER");
-    public static readonly IronSourceBannerSize LARGE = new IronSourceBannerSize("LARGE");
-    public static readonly IronSourceBannerSize RECTANGLE = new IronSourceBannerSize("RECTANGLE");
-    public static readonly IronSourceBannerSize SMART = new IronSourceBannerSize("SMART");
     public static readonly IronSourceBannerSize TABLET = new IronSourceBannerSize("TABLET");
 
     public IronSourceBannerSize(string description) { Description = description; }
-    public IronSourceBannerSize(int width, int height) { Description = "CUSTOM"; Width = width; Height = height; }
 
     public string Description { get; }
-    public int Width { get; }
-    public int Height { get; }
 }
 
 public class IronSourceError
@@ -29,10 +23,8 @@ public class IronSourceError
     readonly string description;
 
     public IronSourceError(int errorCode, string errorDescription) { code = errorCode; description = errorDescription; }
-    public int getErrorCode() => code;
     public int getCode() => code;
     public string getDescription() => description;
-    public override string ToString() => code + " : " + description;
 }
 
 public class IronSourcePlacement
@@ -47,7 +39,6 @@ public class IronSourcePlacement
     public string getPlacementName() => placementName;
     public string getRewardName() => rewardName;
     public int getRewardAmount() => rewardAmount;
-    public override string ToString() => placementName + " : " + rewardName + " : " + rewardAmount;
 }
 
 public static class IronSourceAdUnits
@@ -58,14 +49,12 @@ public static class IronSourceAdUnits
 /// <summary>The SDK's callbacks; also the hidden component on which the stand-in runs its ad timers.</summary>
 public class IronSourceEvents : MonoBehaviour
 {
-    public static event Action onSdkInitializationCompletedEvent;
-    public static event Action<bool> onRewardedVideoAvailabilityChangedEvent;
-    public static event Action onRewardedVideoAdOpenedEvent, onRewardedVideoAdStartedEvent, onRewardedVideoAdEndedEvent, onRewardedVideoAdClosedEvent;
-    public static event Action<IronSourcePlacement> onRewardedVideoAdRewardedEvent, onRewardedVideoAdClickedEvent;
+    public static event Action onRewardedVideoAdOpenedEvent, onRewardedVideoAdClosedEvent;
+    public static event Action<IronSourcePlacement> onRewardedVideoAdRewardedEvent;
     public static event Action<IronSourceError> onRewardedVideoAdShowFailedEvent;
-    public static event Action onInterstitialAdReadyEvent, onInterstitialAdOpenedEvent, onInterstitialAdShowSucceededEvent, onInterstitialAdClosedEvent, onInterstitialAdClickedEvent;
-    public static event Action<IronSourceError> onInterstitialAdLoadFailedEvent, onInterstitialAdShowFailedEvent;
-    public static event Action onBannerAdLoadedEvent, onBannerAdClickedEvent, onBannerAdScreenPresentedEvent, onBannerAdScreenDismissedEvent, onBannerAdLeftApplicationEvent;
+    public static event Action onInterstitialAdOpenedEvent, onInterstitialAdClosedEvent;
+    public static event Action<IronSourceError> onInterstitialAdShowFailedEvent;
+    public static event Action onBannerAdLoadedEvent;
     public static event Action<IronSourceError> onBannerAdLoadFailedEvent;
 
     static IronSourceEvents runner;
@@ -75,8 +64,6 @@ public class IronSourceEvents : MonoBehaviour
     {
         if (runner == null)
         {
-            // A new runner means the engine was reset: the ads that were playing are gone.
-            IronSource.Agent.Interrupted();
             GameObject go = new GameObject("IronSourceEvents");
             go.hideFlags = HideFlags.HideAndDontSave;
             DontDestroyOnLoad(go);
@@ -89,22 +76,19 @@ public class IronSourceEvents : MonoBehaviour
     {
         foreach (var (delay, step) in steps)
         {
-            if (delay > 0f) yield return new WaitForSecondsRealtime(delay);
+            yield return new WaitForSecondsRealtime(delay);
             step();
         }
     }
 
-    internal static void SdkInitialized() => onSdkInitializationCompletedEvent?.Invoke();
-    internal static void RewardedAvailability(bool available) => onRewardedVideoAvailabilityChangedEvent?.Invoke(available);
+    // The runner goes only when the engine is reset: the ads that were playing are gone with it.
+    void OnDestroy() => IronSource.Agent.Interrupted();
+
     internal static void RewardedOpened() => onRewardedVideoAdOpenedEvent?.Invoke();
-    internal static void RewardedStarted() => onRewardedVideoAdStartedEvent?.Invoke();
-    internal static void RewardedEnded() => onRewardedVideoAdEndedEvent?.Invoke();
     internal static void RewardedRewarded(IronSourcePlacement p) => onRewardedVideoAdRewardedEvent?.Invoke(p);
     internal static void RewardedClosed() => onRewardedVideoAdClosedEvent?.Invoke();
     internal static void RewardedShowFailed(IronSourceError e) => onRewardedVideoAdShowFailedEvent?.Invoke(e);
-    internal static void InterstitialReady() => onInterstitialAdReadyEvent?.Invoke();
     internal static void InterstitialOpened() => onInterstitialAdOpenedEvent?.Invoke();
-    internal static void InterstitialShowSucceeded() => onInterstitialAdShowSucceededEvent?.Invoke();
     internal static void InterstitialClosed() => onInterstitialAdClosedEvent?.Invoke();
     internal static void InterstitialShowFailed(IronSourceError e) => onInterstitialAdShowFailedEvent?.Invoke(e);
     internal static void BannerLoaded() => onBannerAdLoadedEvent?.Invoke();
@@ -120,33 +104,21 @@ public class IronSource
 
     bool initialized, interstitialReady, interstitialLoading, showing;
 
-    public static string pluginVersion() => "stand-in";
-
     static void Log(string s) => Console.WriteLine("[IronSource] " + s);
-
-    public void init(string appKey) => init(appKey, IronSourceAdUnits.REWARDED_VIDEO, IronSourceAdUnits.INTERSTITIAL, IronSourceAdUnits.BANNER);
 
     public void init(string appKey, params string[] adUnits)
     {
         Log("init " + string.Join(",", adUnits));
         initialized = true;
-        IronSourceEvents.Run((0f, IronSourceEvents.SdkInitialized), (OpenDelay, () => IronSourceEvents.RewardedAvailability(true)));
     }
 
     internal void Interrupted() => showing = interstitialLoading = false;
 
-    public void validateIntegration() => Log("integration valid");
-    public void setConsent(bool consent) => Log("consent " + consent);
-    public void setUserId(string userId) => Log("user " + userId);
-    public void setMetaData(string key, string value) => Log("meta " + key + "=" + value);
-    public void setAdaptersDebug(bool enabled) { }
-    public void shouldTrackNetworkState(bool track) { }
     public void onApplicationPause(bool isPaused) => Log(isPaused ? "paused" : "resumed");
 
     // ---- rewarded video ----
     public bool isRewardedVideoAvailable() => initialized && !showing;
     public bool isRewardedVideoPlacementCapped(string placementName) => false;
-    public IronSourcePlacement getPlacementInfo(string placementName) => new IronSourcePlacement(placementName ?? "DefaultRewardedVideo", "Virtual Item", 1);
     public void showRewardedVideo() => showRewardedVideo("DefaultRewardedVideo");
 
     public void showRewardedVideo(string placementName)
@@ -155,12 +127,11 @@ public class IronSource
         Log("rewarded video " + placementName);
         showing = true;
         IronSourceEvents.Run(
-            (OpenDelay, () => { IronSourceEvents.RewardedOpened(); IronSourceEvents.RewardedStarted(); }),
+            (OpenDelay, IronSourceEvents.RewardedOpened),
             (PlayTime, () =>
             {
                 showing = false;
-                IronSourceEvents.RewardedEnded();
-                IronSourceEvents.RewardedRewarded(getPlacementInfo(placementName));
+                IronSourceEvents.RewardedRewarded(new IronSourcePlacement(placementName, "Virtual Item", 1));
                 IronSourceEvents.RewardedClosed();
                 Log("rewarded video closed");
             }));
@@ -168,13 +139,12 @@ public class IronSource
 
     // ---- interstitial ----
     public bool isInterstitialReady() => interstitialReady;
-    public bool isInterstitialPlacementCapped(string placementName) => false;
 
     public void loadInterstitial()
     {
         if (!initialized || interstitialReady || interstitialLoading) return;
         interstitialLoading = true;
-        IronSourceEvents.Run((OpenDelay, () => { interstitialLoading = false; interstitialReady = true; IronSourceEvents.InterstitialReady(); }));
+        IronSourceEvents.Run((OpenDelay, () => { interstitialLoading = false; interstitialReady = true; }));
     }
 
     public void showInterstitial() => showInterstitial("DefaultInterstitial");
@@ -186,21 +156,16 @@ public class IronSource
         interstitialReady = false;
         showing = true;
         IronSourceEvents.Run(
-            (OpenDelay, () => { IronSourceEvents.InterstitialOpened(); IronSourceEvents.InterstitialShowSucceeded(); }),
+            (OpenDelay, IronSourceEvents.InterstitialOpened),
             (PlayTime, () => { showing = false; IronSourceEvents.InterstitialClosed(); Log("interstitial closed"); }));
     }
 
     // ---- banner ----
-    public void loadBanner(IronSourceBannerSize size, IronSourceBannerPosition position) => loadBanner(size, position, null);
-
     public void loadBanner(IronSourceBannerSize size, IronSourceBannerPosition position, string placementName)
     {
         if (!initialized) return;
         IronSourceEvents.Run((OpenDelay, () => { Log("banner " + size.Description + " shown at " + position); IronSourceEvents.BannerLoaded(); }));
     }
 
-    public void displayBanner() => Log("banner displayed");
-    public void hideBanner() => Log("banner hidden");
     public void destroyBanner() => Log("banner destroyed");
-    public bool isBannerPlacementCapped(string placementName) => false;
 }

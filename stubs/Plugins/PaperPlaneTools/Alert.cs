@@ -20,39 +20,35 @@ namespace PaperPlaneTools
 
         readonly string title, message;
         readonly Dictionary<ButtonType, (string label, Action action)> buttons = new Dictionary<ButtonType, (string, Action)>();
-        readonly List<IAlertPlatformOptions> options = new List<IAlertPlatformOptions>();
 
-        /// <summary>Host API (not the plug-in's): the dialog on screen, or null.</summary>
-        public static Alert Current { get; private set; }
+        // The dialog on screen, or null.
+        static Alert current;
 
         public Alert(string title, string message) { this.title = title; this.message = message; }
-
-        public string Title => title;
-        public string[] ButtonLabels => buttons.Values.Select(b => b.label).ToArray();
 
         public Alert SetPositiveButton(string label, Action action = null) { buttons[ButtonType.Positive] = (label, action); return this; }
         public Alert SetNegativeButton(string label, Action action = null) { buttons[ButtonType.Negative] = (label, action); return this; }
         public Alert SetNeutralButton(string label, Action action = null) { buttons[ButtonType.Neutral] = (label, action); return this; }
-        public Alert AddOptions(IAlertPlatformOptions option) { options.Add(option); return this; }
+
+        /// <summary>Platform presentation options; they change nothing here.</summary>
+        public Alert AddOptions(IAlertPlatformOptions option) => this;
 
         public void Show()
         {
-            Current = this;
-            Console.WriteLine("[Alert] " + title + (string.IsNullOrEmpty(message) ? "" : " - " + message) + " [" + string.Join("] [", ButtonLabels) + "]");
+            current = this;
+            Console.WriteLine("[Alert] " + title + (string.IsNullOrEmpty(message) ? "" : " - " + message) + " [" + string.Join("] [", buttons.Values.Select(b => b.label)) + "]");
         }
-
-        public void Dismiss() { if (Current == this) Current = null; }
 
         /// <summary>Host API (not the plug-in's): presses the button of the shown dialog whose label is given; false when
         /// no dialog is shown or it has no such button.</summary>
         public static bool HostChoose(string buttonLabel)
         {
-            Alert a = Current;
+            Alert a = current;
             if (a == null) return false;
             foreach (var b in a.buttons.Values)
             {
                 if (b.label != buttonLabel) continue;
-                Current = null;
+                current = null;
                 Console.WriteLine("[Alert] chosen: " + buttonLabel);
                 b.action?.Invoke();
                 return true;

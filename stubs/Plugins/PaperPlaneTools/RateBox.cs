@@ -21,7 +21,6 @@ namespace PaperPlaneTools
         static RateBox instance;
         public static RateBox Instance => instance ?? (instance = new RateBox());
 
-        public string RateUrl { get; set; } = "";
         public RateBoxTextSettings DefaultTextSettings { get; set; } = new RateBoxTextSettings();
 
         public bool CheckConditionsAreMet() => PlayerPrefs.GetInt(RatedKey) == 0 && PlayerPrefs.GetInt(RejectedKey) == 0;
@@ -42,11 +41,8 @@ namespace PaperPlaneTools
             alert.Show();
         }
 
-        public void RateDialog()
-        {
-            PlayerPrefs.SetInt(RatedKey, 1);
-            Application.OpenURL(RateUrl);
-        }
+        // The store page can't open here: rating is only remembered.
+        void RateDialog() => PlayerPrefs.SetInt(RatedKey, 1);
 
         public void RejectDialog() => PlayerPrefs.SetInt(RejectedKey, 1);
     }

@@ -34,14 +34,13 @@ namespace Prime31
         static void Set(string key, string value)
         {
             var d = Load();
-            d[key.Replace("\t", " ").Replace("\n", " ")] = value;
+            d[key] = value;
             Directory.CreateDirectory(Path.GetDirectoryName(File_));
             File.WriteAllLines(File_, d.Select(kv => kv.Key + "\t" + kv.Value));
         }
 
         public static bool synchronize() => true;
-        public static bool hasKey(string key) => Load().ContainsKey(key);
-        public static int getInt(string key) => Load().TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : 0;
+        public static int getInt(string key) => Load().TryGetValue(key, out string v) ? int.Parse(v, CultureInfo.InvariantCulture) : 0;
         public static void setInt(string key, int val) => Set(key, val.ToString(CultureInfo.InvariantCulture));
     }
 }

@@ -1,4 +1,4 @@
-// Stands in for Unity's Animator: parameters are kept and readable; clips are timers the host attaches
+// Stands in for Unity's Animator: bools and triggers are kept and readable; clips are timers the host attaches
 // (HostAddClipEvent) whose end calls a method on the GameObject, as the engine calls animation events.
 using System.Collections.Generic;
 
@@ -14,16 +14,12 @@ namespace UnityEngine
         }
 
         private readonly Dictionary<string, bool> _bools = new Dictionary<string, bool>();
-        private readonly Dictionary<string, int> _ints = new Dictionary<string, int>();
-        private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
         private readonly List<ClipEvent> _clips = new List<ClipEvent>();
         private readonly List<ClipEvent> _running = new List<ClipEvent>();
 
-        public float speed { get; set; } = 1f;
-
         /// <summary>Host API (not Unity's): when <paramref name="trigger"/> is set as a trigger, set true as a bool or
         /// entered by Play(state), the animator calls <paramref name="methodName"/> (with <paramref name="arg"/> if given)
-        /// on its GameObject after <paramref name="length"/> seconds of scaled time (times speed).</summary>
+        /// on its GameObject after <paramref name="length"/> seconds of scaled time.</summary>
         public static void HostAddClipEvent(Animator animator, string trigger, float length, string methodName, object arg = null)
         {
             animator._clips.Add(new ClipEvent { key = trigger, length = length, method = methodName, arg = arg });
@@ -54,17 +50,7 @@ namespace UnityEngine
 
         public void SetInteger(string name, int value)
         {
-            if (Playing) _ints[name] = value;
         }
-
-        public int GetInteger(string name) => _ints.TryGetValue(name, out int v) ? v : 0;
-
-        public void SetFloat(string name, float value)
-        {
-            if (Playing) _floats[name] = value;
-        }
-
-        public float GetFloat(string name) => _floats.TryGetValue(name, out float v) ? v : 0f;
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
         {
@@ -91,7 +77,7 @@ namespace UnityEngine
             List<ClipEvent> due = new List<ClipEvent>();
             foreach (ClipEvent c in _running)
             {
-                c.length -= Time.deltaTime * speed;
+                c.length -= Time.deltaTime;
                 if (c.length <= 0f) due.Add(c);
             }
             foreach (ClipEvent c in due)
@@ -105,8 +91,6 @@ namespace UnityEngine
         private void OnDisable()
         {
             _bools.Clear();
-            _ints.Clear();
-            _floats.Clear();
             _running.Clear();
         }
     }

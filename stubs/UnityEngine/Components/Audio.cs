@@ -1,7 +1,6 @@
 // Stands in for Unity's audio: AudioSource, AudioClip and UnityEngine.Audio's mixer. Values are kept; nothing is heard.
 // A playing non-looping source stops by itself once its clip's length has run (scaled by pitch).
 using System.Collections.Generic;
-using UnityEngine.Audio;
 
 namespace UnityEngine
 {
@@ -17,53 +16,31 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        private bool _paused;
-
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public float time { get; set; }
-        public AudioMixerGroup outputAudioMixerGroup { get; set; }
         public bool isPlaying { get; private set; }
+        private float _time;
 
         public void Play()
         {
-            time = 0f;
-            _paused = false;
+            _time = 0f;
             isPlaying = clip != null;
         }
 
         public void Stop()
         {
             isPlaying = false;
-            _paused = false;
-            time = 0f;
-        }
-
-        public void Pause()
-        {
-            _paused = isPlaying;
-            isPlaying = false;
-        }
-
-        public void UnPause()
-        {
-            isPlaying = _paused;
-            _paused = false;
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
+            _time = 0f;
         }
 
         private void Update()
         {
             if (!isPlaying) return;
-            time += Time.unscaledDeltaTime * Mathf.Abs(pitch);
-            if (time < clip.length) return;
-            if (loop) time %= clip.length;
+            _time += Time.unscaledDeltaTime * Mathf.Abs(pitch);
+            if (_time < clip.length) return;
+            if (loop) _time %= clip.length;
             else Stop();
         }
     }
@@ -82,10 +59,5 @@ namespace UnityEngine.Audio
         }
 
         public bool GetFloat(string name, out float value) => _values.TryGetValue(name, out value);
-    }
-
-    public class AudioMixerGroup : Object
-    {
-        public AudioMixer audioMixer { get; set; }
     }
 }

@@ -1,16 +1,14 @@
-// Stands in for Unity's ParticleSystem: playing state and module values are kept; no particles exist.
+// Stands in for Unity's ParticleSystem: the emission module's flag is kept; no particles exist.
 namespace UnityEngine
 {
     public class ParticleSystem : Component
     {
         private bool _emissionEnabled = true;
 
-        public bool isPlaying { get; private set; }
         public EmissionModule emission => new EmissionModule(this);
 
-        public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
-        public void Clear() { }
+        public void Play() { }
+        public void Stop() { }
 
         public struct EmissionModule
         {

@@ -3,19 +3,12 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        private Bounds? _localBounds;
         public bool enabled { get; set; } = true;
         public string sortingLayerName { get; set; } = "Default";
         public int sortingOrder { get; set; }
 
-        /// <summary>Size in local space (default a unit box; a SpriteRenderer uses its sprite's bounds). Settable as in Unity.</summary>
-        public virtual Bounds localBounds
-        {
-            get => _localBounds ?? new Bounds(Vector3.zero, Vector3.one);
-            set => _localBounds = value;
-        }
-
-        protected bool HasLocalBounds => _localBounds.HasValue;
+        // Size in local space: a unit box; a SpriteRenderer uses its sprite's bounds.
+        internal virtual Bounds localBounds => new Bounds(Vector3.zero, Vector3.one);
 
         /// <summary>World box: local bounds placed at the transform and scaled by its lossy scale.</summary>
         public Bounds bounds
@@ -34,13 +27,8 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
 
-        public override Bounds localBounds
-        {
-            get => HasLocalBounds || sprite == null ? base.localBounds : sprite.bounds;
-            set => base.localBounds = value;
-        }
+        internal override Bounds localBounds => sprite == null ? base.localBounds : sprite.bounds;
     }
 
     public class MeshRenderer : Renderer

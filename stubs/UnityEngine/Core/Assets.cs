@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: PlayerPrefs (file-backed), JsonUtility, Resources, WWW, Texture2D, Sprite.
 using System;
+using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -9,7 +10,7 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    // Stored as lines "i|f|s <TAB> key <TAB> value" with \\, \t and \n escaped, in $UNITY_PREFS_DIR/playerprefs.txt.
+    // Stored as lines "i|s <TAB> key <TAB> value" with \\, \t and \n escaped, in $UNITY_PREFS_DIR/playerprefs.txt.
     public static class PlayerPrefs
     {
         static Dictionary<string, object> data;
@@ -29,8 +30,7 @@ namespace UnityEngine
                     string[] p = line.Split('\t');
                     if (p.Length != 3) continue;
                     string key = Unescape(p[1]), v = Unescape(p[2]);
-                    data[key] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
-                        : p[0] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+                    data[key] = p[0] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : (object)v;
                 }
                 return data;
             }
@@ -47,22 +47,17 @@ namespace UnityEngine
             }
             return sb.ToString();
         }
-        static void Set(string key, object value) { Data[key] = value; Save(); }
         static T Get<T>(string key, T def) => Data.TryGetValue(key, out object v) && v is T t ? t : def;
 
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
-        public static void SetString(string key, string value) => Set(key, value ?? "");
+        public static void SetInt(string key, int value) { Data[key] = value; Save(); }
         public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue);
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue);
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue);
         public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { if (Data.Remove(key)) Save(); }
         public static void DeleteAll() { Data.Clear(); Save(); }
         public static void Save()
         {
             var lines = Data.Select(kv =>
-                (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + Escape(kv.Key) + "\t" +
+                (kv.Value is int ? "i" : "s") + "\t" + Escape(kv.Key) + "\t" +
                 Escape(Convert.ToString(kv.Value, CultureInfo.InvariantCulture)));
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllLines(file, lines);
@@ -73,11 +68,10 @@ namespace UnityEngine
     public static class JsonUtility
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
-            if (string.IsNullOrEmpty(json)) return null;
-            try { return JsonSerializer.Deserialize(json, type, options); }
+            if (string.IsNullOrEmpty(json)) return default;
+            try { return JsonSerializer.Deserialize<T>(json, options); }
             catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
         }
     }
@@ -87,12 +81,10 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Object> registry = new Dictionary<string, Object>();
         public static Object Load(string path) => registry.TryGetValue(path, out Object o) && o != null ? o : null;
         public static T Load<T>(string path) where T : Object => Load(path) as T;
-        public static Object Load(string path, Type systemTypeInstance) { Object o = Load(path); return systemTypeInstance.IsInstanceOfType(o) ? o : null; }
         /// <summary>Every loaded object of the type, active or not, assets included.</summary>
-        public static T[] FindObjectsOfTypeAll<T>() where T : Object => FindObjectsOfTypeAll(typeof(T)).Cast<T>().ToArray();
-        public static Object[] FindObjectsOfTypeAll(Type type) =>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object =>
             Engine.gameObjects.Where(g => !g.destroyed).SelectMany(g => new Object[] { g }.Concat(g.components))
-                .Where(o => !o.destroyed && type.IsInstanceOfType(o)).ToArray();
+                .OfType<T>().Where(o => !o.destroyed).ToArray();
     }
 
     public class Texture : Object
@@ -108,16 +100,14 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-        public Bounds bounds => new Bounds(new Vector3((rect.width / 2f - pivot.x) / pixelsPerUnit, (rect.height / 2f - pivot.y) / pixelsPerUnit, 0f),
-            new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0f));
+        public Bounds bounds { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+        // At Unity's default 100 pixels a unit; pivot is normalised (0..1 over the rect).
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite
+        {
+            bounds = new Bounds(new Vector3((0.5f - pivot.x) * rect.width / 100f, (0.5f - pivot.y) * rect.height / 100f, 0f),
+                new Vector3(rect.width / 100f, rect.height / 100f, 0f))
+        };
     }
 
     // Reads file:// URLs and plain paths; anything else fails with "couldn't read". Done one frame after creation.
@@ -125,20 +115,18 @@ namespace UnityEngine
     {
         readonly int frame = Time.frameCount;
         readonly byte[] data;
-        public string url { get; }
         public string error { get; }
         public WWW(string url)
         {
-            this.url = url;
             string path = url.StartsWith("file://") ? url.Substring(7) : url.Contains("://") || url.StartsWith("jar:") ? null : url;
             try { data = path != null ? File.ReadAllBytes(path) : null; } catch (Exception) { }
             if (data == null) error = "couldn't read " + url;
         }
         public bool isDone => Time.frameCount > frame;
         public override bool keepWaiting => !isDone;
-        public byte[] bytes => data ?? new byte[0];
-        public string text => data == null ? "" : Encoding.UTF8.GetString(data);
-        public Texture2D texture => new Texture2D(data == null ? 8 : 2, data == null ? 8 : 2);
+        // A PNG's size from its header; Unity's 8x8 error texture for anything else.
+        public Texture2D texture => data != null && data.Length >= 24 && Encoding.ASCII.GetString(data, 1, 3) == "PNG"
+            ? new Texture2D(BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(16)), BinaryPrimitives.ReadInt32BigEndian(data.AsSpan(20))) : new Texture2D(8, 8);
         public void Dispose() { }
     }
 }

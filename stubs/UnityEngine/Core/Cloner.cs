@@ -17,7 +17,7 @@ namespace UnityEngine
         static readonly Assembly engine = typeof(Object).Assembly;
         const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? pos, Quaternion? rot)
+        internal static Object Clone(Object original, Transform parent)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject src = original as GameObject ?? (original as Component)?.gameObject;
@@ -34,8 +34,7 @@ namespace UnityEngine
             root.name = src.name + "(Clone)";
             Transform t = root.transform, st = src.transform;
             if (parent != null) { t.parentT = parent; parent.children.Add(t); }
-            if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
-            else if (parent == null || worldSpace) { t.position = st.position; t.rotation = st.rotation; }
+            if (parent == null) { t.position = st.position; t.rotation = st.rotation; }
             root.isAsset = false;
             Engine.ActivityChanged(root, false);
             return map[original];
@@ -50,7 +49,7 @@ namespace UnityEngine
             Transform t = go.transform, st = src.transform;
             t.localPos = st.localPos; t.localRot = st.localRot; t.localScl = st.localScl;
             if (st is RectTransform sr && t is RectTransform r)
-            { r.anchorMin = sr.anchorMin; r.anchorMax = sr.anchorMax; r.pivot = sr.pivot; r.sizeDelta = sr.sizeDelta; }
+            { r.anchorMin = sr.anchorMin; r.anchorMax = sr.anchorMax; r.sizeDelta = sr.sizeDelta; }
             map[src] = go; map[st] = t;
             foreach (Component c in src.components)
             {

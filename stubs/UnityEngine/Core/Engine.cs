@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done, eof;
         internal int resumeFrame;
@@ -30,7 +29,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -45,25 +43,13 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
         public override bool keepWaiting => Time.realtimeSinceStartup < until;
     }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => !predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
 
     internal static class Engine
     {
-        internal class Invocation { public MonoBehaviour owner; public string method; public float due, repeat; }
+        internal class Invocation { public MonoBehaviour owner; public string method; public float due; }
 
         internal static readonly List<GameObject> gameObjects = new List<GameObject>();
-        internal static readonly List<(Object obj, float time)> pendingDestroys = new List<(Object, float)>();
+        internal static readonly List<Object> pendingDestroys = new List<Object>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Invocation> invokes = new List<Invocation>();
         internal static bool inFrame, inEndOfFrame;
@@ -88,7 +74,7 @@ namespace UnityEngine
             try
             {
                 object r = m.Invoke(c, m.GetParameters().Length == 0 ? null : args);
-                if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, null);
+                if (r is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e);
             }
             catch (TargetInvocationException ex) { Debug.LogException(ex.InnerException); }
             catch (ArgumentException ex) { Debug.LogException(ex); }
@@ -233,20 +219,20 @@ namespace UnityEngine
         }
         static void ProcessDestroys()
         {
-            var due = pendingDestroys.Where(p => p.time <= Time.time).ToList();
-            pendingDestroys.RemoveAll(p => p.time <= Time.time);
-            foreach (var p in due) DestroyNow(p.obj);
+            Object[] due = pendingDestroys.ToArray();
+            pendingDestroys.Clear();
+            foreach (Object o in due) DestroyNow(o);
         }
 
         // ---- coroutines ----
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (!owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner, routine = routine };
             co.stack.Push(routine);
             coroutines.Add(co);
             Advance(co);
@@ -298,7 +284,7 @@ namespace UnityEngine
             foreach (Invocation inv in invokes.ToArray())
             {
                 if (!invokes.Contains(inv) || Time.time < inv.due) continue;
-                if (inv.repeat > 0f) inv.due += inv.repeat; else invokes.Remove(inv);
+                invokes.Remove(inv);
                 MethodInfo m = FindMethod(inv.owner.GetType(), inv.method);
                 if (m == null) Debug.LogError("Trying to Invoke method: " + inv.owner.GetType().Name + "." + inv.method + " couldn't be called.");
                 else Call(inv.owner, m, null);
@@ -363,7 +349,6 @@ namespace UnityEngine
         public static void KeyDown(KeyCode key) => Input.Key(key, true);
         public static void KeyUp(KeyCode key) => Input.Key(key, false);
         public static void SendApplicationPause(bool paused) => Engine.BroadcastAll("OnApplicationPause", paused);
-        public static void SendApplicationFocus(bool focus) => Engine.BroadcastAll("OnApplicationFocus", focus);
         public static void RegisterResource(string path, Object obj)
         {
             if (obj is GameObject go && go.transform.parent == null)

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.AnimationCurve and UnityEngine.Keyframe (cubic Hermite curve over keys with tangents,
-// clamped before the first and after the last key).
+// Stand-in for UnityEngine.AnimationCurve and UnityEngine.Keyframe. Keys made by Keyframe(time, value) have flat
+// tangents, so the curve eases (smooth step) from key to key; it is clamped before the first and after the last key.
 using System;
 using System.Collections.Generic;
 
@@ -7,13 +7,9 @@ namespace UnityEngine
 {
     public struct Keyframe
     {
-        public float time, value, inTangent, outTangent;
+        public float time, value;
 
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-        }
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     [Serializable]
@@ -21,27 +17,13 @@ namespace UnityEngine
     {
         readonly List<Keyframe> _keys = new List<Keyframe>();
 
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public Keyframe[] keys
+        public AnimationCurve(params Keyframe[] keys)
         {
-            get => _keys.ToArray();
-            set { _keys.Clear(); if (value != null) _keys.AddRange(value); _keys.Sort((a, b) => a.time.CompareTo(b.time)); }
+            _keys.AddRange(keys);
+            _keys.Sort((a, b) => a.time.CompareTo(b.time));
         }
 
-        public int length => _keys.Count;
-        public Keyframe this[int index] => _keys[index];
-
-        public int AddKey(Keyframe key)
-        {
-            int i = 0;
-            while (i < _keys.Count && _keys[i].time < key.time) i++;
-            if (i < _keys.Count && _keys[i].time == key.time) return -1;
-            _keys.Insert(i, key);
-            return i;
-        }
-
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
+        public Keyframe[] keys => _keys.ToArray();
 
         public float Evaluate(float time)
         {
@@ -52,22 +34,8 @@ namespace UnityEngine
             int i = 1;
             while (_keys[i].time < time) i++;
             Keyframe k0 = _keys[i - 1], k1 = _keys[i];
-            float dt = k1.time - k0.time;
-            if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent)) return k0.value;
-            float t = (time - k0.time) / dt, t2 = t * t, t3 = t2 * t;
-            return (2f * t3 - 3f * t2 + 1f) * k0.value + (t3 - 2f * t2 + t) * k0.outTangent * dt
-                 + (-2f * t3 + 3f * t2) * k1.value + (t3 - t2) * k1.inTangent * dt;
+            float t = (time - k0.time) / (k1.time - k0.time);
+            return k0.value + (k1.value - k0.value) * t * t * (3f - 2f * t);
         }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float s = timeStart == timeEnd ? 0f : (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, s), new Keyframe(timeEnd, valueEnd, s, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-            => new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
     }
 }

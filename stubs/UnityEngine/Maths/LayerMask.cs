@@ -13,8 +13,6 @@ namespace UnityEngine
 
         int m_Mask;
 
-        public int value { get => m_Mask; set => m_Mask = value; }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
         public static implicit operator LayerMask(int mask) => new LayerMask { m_Mask = mask };
 
@@ -27,8 +25,6 @@ namespace UnityEngine
             _names.Add(layerName);
             return _names.Count - 1;
         }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < _names.Count ? _names[layer] : "";
 
         public static int GetMask(params string[] layerNames)
         {

@@ -10,21 +10,6 @@ namespace UnityEngine
         internal static readonly List<Collider2D> all = new List<Collider2D>();
 
         public bool isTrigger { get; set; }
-        public Vector2 offset { get; set; }
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
-
-        public Bounds bounds
-        {
-            get
-            {
-                Shape s = WorldShape();
-                Bounds b = new Bounds(new Vector3(0, 0, transform.position.z), Vector3.zero);
-                b.SetMinMax(new Vector3(s.min.x, s.min.y, b.center.z), new Vector3(s.max.x, s.max.y, b.center.z));
-                return b;
-            }
-        }
-
-        public bool OverlapPoint(Vector2 point) => WorldShape().Contains(point);
 
         protected void Awake() { if (!all.Contains(this)) all.Add(this); }
         protected void OnDestroy() { all.Remove(this); }
@@ -34,13 +19,13 @@ namespace UnityEngine
         {
             rb = null;
             if (destroyed || !enabled || !gameObject.activeInHierarchy) return false;
-            rb = attachedRigidbody;
-            return rb == null || rb.simulated;
+            rb = GetComponentInParent<Rigidbody2D>();
+            return true;
         }
 
         internal virtual Shape WorldShape() => new Shape(Shape.Kind.Polygon, new Vector2[0], Vector2.zero, 0f);
 
-        // Maps a point of collider space (offset included) to world space.
+        // Maps a point of collider space to world space.
         internal Vector2[] ToWorld(params Vector2[] local)
         {
             Transform t = transform;
@@ -48,7 +33,7 @@ namespace UnityEngine
             Quaternion r = t.rotation;
             var w = new Vector2[local.Length];
             for (int i = 0; i < local.Length; i++)
-                w[i] = p + r * new Vector3((local[i].x + offset.x) * s.x, (local[i].y + offset.y) * s.y, 0f);
+                w[i] = p + r * new Vector3(local[i].x * s.x, local[i].y * s.y, 0f);
             return w;
         }
     }
@@ -81,7 +66,6 @@ namespace UnityEngine
 
         public Vector2[] points { get => (Vector2[])_points.Clone(); set => _points = (Vector2[])value.Clone(); }
         public int pointCount => _points.Length;
-        public int edgeCount => _points.Length - 1;
 
         internal override Shape WorldShape() => new Shape(Shape.Kind.Edge, ToWorld(_points), Vector2.zero, 0f);
     }
@@ -150,12 +134,12 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) yield return (pts[i], pts[(i + 1) % pts.Length]);
         }
 
-        // First hit of the segment from 'from' to 'to' (t in 0..1 along it), with the surface normal.
-        public bool Cast(Vector2 from, Vector2 to, out float t, out Vector2 normal)
+        // First hit of the segment from 'from' to 'to' (t in 0..1 along it).
+        public bool Cast(Vector2 from, Vector2 to, out float t)
         {
-            t = float.MaxValue; normal = Vector2.zero;
+            t = float.MaxValue;
             Vector2 d = to - from;
-            if (kind != Kind.Edge && Contains(from)) { t = 0f; normal = -d.normalized; return true; }
+            if (kind != Kind.Edge && Contains(from)) { t = 0f; return true; }
             if (kind == Kind.Circle)
             {
                 Vector2 f = from - center;
@@ -163,16 +147,11 @@ namespace UnityEngine
                 if (a == 0f || disc < 0f) return false;
                 float h = (-b - (float)Math.Sqrt(disc)) / (2f * a);
                 if (h < 0f || h > 1f) return false;
-                t = h; normal = (from + d * h - center).normalized;
+                t = h;
                 return true;
             }
             foreach (var (a, b) in Segments())
-            {
-                if (!SegmentHit(from, to, a, b, out float h) || h >= t) continue;
-                t = h;
-                Vector2 n = new Vector2(-(b - a).y, (b - a).x).normalized;
-                normal = Vector2.Dot(n, d) > 0f ? -n : n;
-            }
+                if (SegmentHit(from, to, a, b, out float h) && h < t) t = h;
             return t <= 1f;
         }
 

@@ -1,20 +1,12 @@
 // Stands in for Unity's Android bridge (AndroidJavaObject, AndroidJavaClass). This machine has no Android side:
 // calls do nothing and return the type's default.
-using System;
-
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public AndroidJavaObject(string className, params object[] args)
         {
         }
-
-        public void Call(string methodName, params object[] args)
-        {
-        }
-
-        public T Call<T>(string methodName, params object[] args) => default;
 
         public void CallStatic(string methodName, params object[] args)
         {
@@ -22,13 +14,7 @@ namespace UnityEngine
 
         public T CallStatic<T>(string methodName, params object[] args) => default;
 
-        public T GetStatic<T>(string fieldName) => default;
-
         public void SetStatic<T>(string fieldName, T val)
-        {
-        }
-
-        public void Dispose()
         {
         }
     }

@@ -1,5 +1,5 @@
 // Stands in for Unity IAP (UnityEngine.Purchasing and .Security): a store that answers "unpaid".
-// Initialize offers the configured products (next frame, as the real store answers later); a purchase is declined.
+// Initialize offers the configured products at $0.99 (next frame, as the real store answers later); a purchase is declined.
 // Only the host (a test) can complete a purchase (UnityPurchasing.HostCompletePurchase). No receipt can be validated.
 using System;
 using System.Collections.Generic;
@@ -7,15 +7,11 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum ProductType { Consumable, NonConsumable }
+    public enum PurchaseProcessingResult { Complete }
     public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
 
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown
-    }
+    public enum PurchaseFailureReason { PaymentDeclined = 5 }
 
     public interface IPurchasingModule { }
     public interface IStoreExtension { }
@@ -57,23 +53,21 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            products.Add(new ProductDefinition(id, type));
+            products.Add(new ProductDefinition { id = id });
             return this;
         }
     }
 
     public class ProductDefinition
     {
-        public string id { get; }
-        public ProductType type { get; }
-        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        public string id { get; internal set; }
     }
 
     public class ProductMetadata
     {
-        public string localizedPriceString { get; internal set; }
-        public decimal localizedPrice { get; internal set; }
-        public string isoCurrencyCode { get; internal set; } = "USD";
+        public string localizedPriceString => "$0.99";
+        public decimal localizedPrice => 0.99m;
+        public string isoCurrencyCode => "USD";
     }
 
     public class Product
@@ -99,7 +93,6 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
-        private static readonly Dictionary<string, (decimal price, string text)> _prices = new Dictionary<string, (decimal, string)>();
         private static IStoreListener _listener;
         private static Store _store;
 
@@ -147,24 +140,8 @@ namespace UnityEngine.Purchasing
             _listener = listener;
             _store = new Store();
             _store.products.all = builder.products.Select(d => new Product { definition = d }).ToArray();
-            foreach (Product p in _store.products.all) SetPrice(p);
             Store store = _store;
             Later(() => listener.OnInitialized(store, store));
-        }
-
-        private static void SetPrice(Product p)
-        {
-            (decimal price, string text) = _prices.TryGetValue(p.definition.id, out var v) ? v : (0.99m, "$0.99");
-            p.metadata.localizedPrice = price;
-            p.metadata.localizedPriceString = text;
-        }
-
-        /// <summary>Host API (not Unity's): the price the store shows for a product (default 0.99, "$0.99").</summary>
-        public static void HostSetPrice(string productId, decimal price, string localizedPriceString)
-        {
-            _prices[productId] = (price, localizedPriceString);
-            Product p = _store?.products.WithID(productId);
-            if (p != null) SetPrice(p);
         }
 
         /// <summary>Host API (not Unity's), for tests only: the store reports a completed purchase of the product
@@ -182,7 +159,6 @@ namespace UnityEngine.Purchasing.Security
 {
     public class IAPSecurityException : Exception
     {
-        public IAPSecurityException() { }
         public IAPSecurityException(string message) : base(message) { }
     }
 

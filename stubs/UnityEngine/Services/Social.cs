@@ -27,13 +27,5 @@ namespace UnityEngine
         public static void ReportScore(long score, string board, Action<bool> callback) => callback?.Invoke(false);
 
         public static void ReportProgress(string achievementID, double progress, Action<bool> callback) => callback?.Invoke(false);
-
-        public static void ShowLeaderboardUI()
-        {
-        }
-
-        public static void ShowAchievementsUI()
-        {
-        }
     }
 }

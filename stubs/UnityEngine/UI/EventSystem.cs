@@ -1,12 +1,10 @@
 // Stands in for Unity's UnityEngine.EventSystems: the current EventSystem keeps the selected object and
-// sends OnSelect/OnDeselect to the handlers on the objects, as Unity's ExecuteEvents does. No input is routed.
+// sends OnSelect to the handlers on the newly selected object, as Unity's ExecuteEvents does. No input is routed.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
 {
-    public interface IEventSystemHandler { }
-    public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+    public interface ISelectHandler { void OnSelect(BaseEventData eventData); }
 
     public class BaseEventData
     {
@@ -39,20 +37,12 @@ namespace UnityEngine.EventSystems
         public void SetSelectedGameObject(GameObject selected)
         {
             if (selected == currentSelectedGameObject) return;
-            BaseEventData data = new BaseEventData(this);
-            Send<IDeselectHandler>(currentSelectedGameObject, h => h.OnDeselect(data));
             currentSelectedGameObject = selected;
-            Send<ISelectHandler>(selected, h => h.OnSelect(data));
-        }
-
-        // As ExecuteEvents.Execute: every handler on an active object, behaviours only when enabled.
-        private static void Send<T>(GameObject go, System.Action<T> call)
-        {
-            if (go == null || !go.activeInHierarchy) return;
-            foreach (Component c in go.GetComponents<Component>())
-            {
-                if (c is T h && (!(c is Behaviour b) || b.isActiveAndEnabled)) call(h);
-            }
+            if (selected == null || !selected.activeInHierarchy) return;
+            BaseEventData data = new BaseEventData(this);
+            // As ExecuteEvents.Execute: every handler on the active object, behaviours only when enabled.
+            foreach (Component c in selected.GetComponents<Component>())
+                if (c is ISelectHandler h && (!(c is Behaviour b) || b.isActiveAndEnabled)) h.OnSelect(data);
         }
     }
 }

@@ -7,7 +7,7 @@ namespace UnityEngine.UI
 {
     public struct Navigation
     {
-        public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
+        public enum Mode { Automatic = 3, Explicit = 4 }
 
         public Mode mode { get; set; }
         public Selectable selectOnUp { get; set; }
@@ -81,18 +81,17 @@ namespace UnityEngine.UI
     {
         public class SliderEvent : UnityEvent<float> { }
 
-        private float _value, _min, _max = 1f;
+        private float _value, _max = 1f;
         private bool _wholeNumbers;
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-        public float minValue { get => _min; set { _min = value; Set(_value); } }
         public float maxValue { get => _max; set { _max = value; Set(_value); } }
         public bool wholeNumbers { get => _wholeNumbers; set { _wholeNumbers = value; Set(_value); } }
         public float value { get => _value; set => Set(value); }
 
         private void Set(float v)
         {
-            v = Mathf.Clamp(v, _min, _max);
+            v = Mathf.Clamp(v, 0f, _max);
             if (_wholeNumbers) v = Mathf.Round(v);
             if (v == _value) return;
             _value = v;
@@ -102,24 +101,12 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public class OnChangeEvent : UnityEvent<string> { }
         public class SubmitEvent : UnityEvent<string> { }
 
         private string _text = "";
 
-        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
-        public string text
-        {
-            get => _text;
-            set
-            {
-                value = value ?? "";
-                if (_text == value) return;
-                _text = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        public string text { get => _text; set => _text = value ?? ""; }
     }
 }

@@ -273,8 +273,9 @@ public static partial class GameScene
         MenuOptions options = go.AddComponent<MenuOptions>();
         GameObject list = Ui("List", go);
         ScrollOnSelectMenu scroll = list.AddComponent<ScrollOnSelectMenu>();
-        Toggle music = Item(Tgl(list, "Music", "Music"), () => options.OnClickMusic());
-        Toggle sfx = Item(Tgl(list, "Sound", "Sound"), () => options.OnClickSFX());
+        // Music and Sound start on, as the editor's toggles do, so that a saved "off" reaches the mixer.
+        Toggle music = Item(Tgl(list, "Music", "Music", true), () => options.OnClickMusic());
+        Toggle sfx = Item(Tgl(list, "Sound", "Sound", true), () => options.OnClickSFX());
         Toggle tutorial = Item(Tgl(list, "Tutorial", "ReplayTutorial"), () => options.OnClickTutorial());
         Toggle invertTap = Item(Tgl(list, "InvertTapArea", "InvertTapArea"), () => options.OnToggleInverTapAreas());
         Toggle invertShoot = Item(Tgl(list, "InvertShootDirection", "InvertShootDirection"), () => options.OnToggleInverShootDirection());
@@ -284,6 +285,7 @@ public static partial class GameScene
         Button clear = Item(Btn(list, "ClearData", options.OnClickClearData, "ClearData"));
         Button rate = Item(Btn(list, "Rate", options.OnCLickRateThisGame, "RateThisGame"));
         Button restore = Item(Btn(list, "Restore", options.OnClickRestorePurchase, "RestorePurchases"));
+        restore.onClick.AddListener(() => PurchaseManager.Instance.RestorePurchases());
         Button back = Btn(go, "Back", options.OnClickBackButton, "Back");
         Fill(scroll, "minHeight", 100f, "maxHeight", 600f, "backButton", back);
         Animator confirm = PopUp(go, "ConfirmPopUp");
@@ -347,14 +349,16 @@ public static partial class GameScene
         return button;
     }
 
-    static Toggle Tgl(GameObject parent, string name, string key = null)
+    static Toggle Tgl(GameObject parent, string name, string key = null, bool isOn = false)
     {
         GameObject go = Ui(name, parent);
         if (key != null)
         {
             Txt(go, "Label", key);
         }
-        return go.AddComponent<Toggle>();
+        Toggle toggle = go.AddComponent<Toggle>();
+        toggle.isOn = isOn;
+        return toggle;
     }
 
     static Slider Sld(GameObject parent, string name, float max)

@@ -45,7 +45,7 @@ public static class Program
             case "alert": PaperPlaneTools.Alert.HostChoose(arg); EngineHost.Step(1); break;
             case "toggle":
                 string[] t = arg.Split(' ');
-                Find(t[0]).GetComponent<Toggle>().isOn = t[1] == "on";
+                Toggle.HostSet(Find(t[0]).GetComponent<Toggle>(), t[1] == "on");
                 EngineHost.Step(1);
                 break;
             case "text": Console.WriteLine(Find(arg).GetComponent<Text>().text); break;

@@ -20,8 +20,14 @@ public class CharacterEnterDarkZone : MonoBehaviour
     [HideInInspector]
     public bool isInDarkZone;
 
+    /// <summary>
+    /// Side by side zones overlap the sensor together: the quit event waits for the last one left.
+    /// </summary>
+    int _zonesOverlapped;
+
     void OnTriggerEnter2D(Collider2D other)
     {
+        if (other.tag == DARK_ZONE_TAG) _zonesOverlapped++;
         if (other.tag == DARK_ZONE_TAG && !isInDarkZone)
         {
             isInDarkZone = true;
@@ -31,7 +37,8 @@ public class CharacterEnterDarkZone : MonoBehaviour
 
     void OnTriggerExit2D(Collider2D other)
     {
-        if (other.tag == DARK_ZONE_TAG && isInDarkZone)
+        if (other.tag == DARK_ZONE_TAG) _zonesOverlapped--;
+        if (other.tag == DARK_ZONE_TAG && isInDarkZone && _zonesOverlapped == 0)
         {
             isInDarkZone = false;
             OnPlayerQuitDarkZoneEvent.Invoke();

@@ -402,8 +402,6 @@ public class EndScreen : MonoBehaviour
     private void LaunchDoubleCoinVideoPopUpAndRewardPlayer()
     {
         popUpVideoRewardAnimator.gameObject.SetActive(true);
-        // GetCoinPopup calls this method and then calls DoubleEarnCoin again, so on that path
-        // DoubleEarnCoin runs twice.
         GameManager.singleton.DoubleEarnCoin();
     }
 
@@ -650,7 +648,6 @@ public class EndScreen : MonoBehaviour
     void GetCoinPopup()
     {
         LaunchDoubleCoinVideoPopUpAndRewardPlayer();
-        GameManager.singleton.DoubleEarnCoin();
     }
 
 }

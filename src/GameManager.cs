@@ -1176,8 +1176,8 @@ public class GameManager : SingleMonoBehaviour<GameManager>
 
 	void OnBonusPointsScored(int points) {
 		scoringViewManager.DisplayGroupKill(points);
-		// The flag tells the next dark zone exit that the effect was already closed here, so the
-		// zero group-kill feedback is not shown.
+		// The flag tells the next dark zone exit that the zone was cleared, so the zero group-kill
+		// feedback is not shown.
 		darkZoneAllKill = true;
 		EffectOfDarkZoneQuit();
 		AchievementManager.Instance.ReportAchievementProgress(AchievementManager.achievementID.group_kill, 1, 1, true);
@@ -1303,12 +1303,12 @@ public class GameManager : SingleMonoBehaviour<GameManager>
 	}
 
 	/// <summary>
-	/// Without a full clear, leaving the zone closes the effect and shows a zero group kill. The
-	/// flag is cleared for the next zone either way.
+	/// Leaving the zone closes the effect; without a full clear it also shows a zero group kill.
+	/// The flag is cleared for the next zone either way.
 	/// </summary>
 	void OnPlayerQuitDarkZone() {
+		EffectOfDarkZoneQuit();
 		if (!darkZoneAllKill) {
-			EffectOfDarkZoneQuit();
 			scoringViewManager.DisplayGroupKill(0);
 		}
 		darkZoneAllKill = false;

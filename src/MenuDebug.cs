@@ -62,6 +62,8 @@ public class MenuDebug : MonoBehaviour {
     }
 
     public void OnClickLogPlayerpref () {
+        foreach (KeyValuePair<string, object> statEntry in _gameManager.GetComponent<ScoringModel>().statsToDictionary())
+            Debug.Log(statEntry.Key + " : " + statEntry.Value);
     }
 
     public void OnClickTntPowerUp()

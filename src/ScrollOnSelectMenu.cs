@@ -78,6 +78,7 @@ public class ScrollOnSelectMenu : MonoBehaviour
             targetHeight = maxHeight;
         }
         targetPos = new Vector2(0, targetHeight);
+        scrollObject.anchoredPosition = targetPos;
     }
 
     public void SetNewTarget(int index, Toggle toggle)
@@ -95,6 +96,7 @@ public class ScrollOnSelectMenu : MonoBehaviour
             targetHeight = maxHeight;
         }
         targetPos = new Vector2(0, targetHeight);
+        scrollObject.anchoredPosition = targetPos;
     }
 
     public void HighlightLastButton()

@@ -183,6 +183,7 @@ public static class iCloudTools
 
     static void TestExistenceOfKey(string key)
     {
+        Debug.Log(key + " : cloud " + Prime31.P31Prefs.getInt(key) + " / local " + PlayerPrefs.GetInt(key));
     }
 
 

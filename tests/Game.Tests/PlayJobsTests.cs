@@ -22,7 +22,7 @@ public class PlayJobsTests
         Random.InitState(5);
         if (brick != null)
         {
-            GamePlayVariables.Instance.onlyBrickInstantiated = PoolManager.Instance.BrickPool.objectPrefabs.First(p => p.name == brick);
+            Pin(brick);
         }
         if (archer != null)
         {
@@ -30,6 +30,9 @@ public class PlayJobsTests
         }
         SceneRun.Play("click MenuUI/TitlePanel/Play", "frames 60");
     }
+
+    static void Pin(string brick) =>
+        GamePlayVariables.Instance.onlyBrickInstantiated = PoolManager.Instance.BrickPool.objectPrefabs.First(p => p.name == brick);
 
     static void Shoot(string move, int framesAfter) => SceneRun.Play("down 400 500", move, "up", "frames " + framesAfter);
 
@@ -139,6 +142,32 @@ public class PlayJobsTests
         Assert.Equal(0f, darkMusic.volume);
         Assert.Equal(Color.white, SceneRun.Find("ScoringUI/Score").GetComponent<UnityEngine.UI.Text>().color);
         Assert.Equal(Color.white, Points(true)[0].color);
+
+        // Side by side dark zones, not cleared: the dark lasts into the second one.
+        Begin("Brick_Dark");
+        SceneRun.Play("frames 240");
+        Assert.True(SceneRun.Find("Archer0/Sensor").GetComponent<CharacterEnterDarkZone>().isInDarkZone);
+        Assert.True(SceneRun.Find("Music/DarkZone").GetComponent<AudioSource>().volume > 0f);
+        Assert.True(SceneRun.Find("MainCamera").GetComponent<Camera>().backgroundColor.b < idle.b);
+
+        // A dark brick cleared before the archer reaches it darkens all the same, and leaving it
+        // lightens all again.
+        Begin("Brick_PowerUps");
+        idle = SceneRun.Find("MainCamera").GetComponent<Camera>().backgroundColor;
+        Pin("Brick_Dark");
+        Object.FindObjectOfType<WorldBrickSpawner>().OnNewBrickSpawnedEvent.AddListener(brick => Pin("Brick_PowerUps"));
+        SceneRun.Play("frames 379");
+        Shoot("move 169 346", 24);
+        Shoot("move 169 300", 100);
+        Assert.Equal(1, Scoring.groupKillRunCounter);
+        Assert.False(SceneRun.Find("Archer0/Sensor").GetComponent<CharacterEnterDarkZone>().isInDarkZone);
+        SceneRun.Play("frames 40");
+        darkMusic = SceneRun.Find("Music/DarkZone").GetComponent<AudioSource>();
+        Assert.True(darkMusic.volume > 0f);
+        SceneRun.Play("frames 240");
+        Assert.Equal(0f, darkMusic.volume);
+        Assert.Equal(idle, SceneRun.Find("MainCamera").GetComponent<Camera>().backgroundColor);
+        Assert.Equal(Color.white, SceneRun.Find("ScoringUI/Score").GetComponent<UnityEngine.UI.Text>().color);
 
         // Spits fly at the archer from their bricks: one shot down, the next one kills.
         Begin("Brick_Spit");

@@ -47,6 +47,7 @@ public class ScreenJobsTests
 
         Play("click EndScreen/Doubler", "frames 130", "click EndScreen/PopUpVideoReward/Ok", "frames 200");
         Assert.Equal((2 * coins).ToString(), Text("EndScreen/GainedCoin"));
+        Assert.Equal(100 + 2 * coins, PlayerPrefs.GetInt("TOTAL_COIN"));
         Assert.False(Find("EndScreen/Doubler").GetComponent<Button>().interactable);
 
         Play("click EndScreen/Retry", "frames 60");

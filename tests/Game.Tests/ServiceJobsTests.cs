@@ -33,6 +33,23 @@ public class ServiceJobsTests
 
     static bool Active(string path) => SceneRun.Find(path).activeInHierarchy;
 
+    /// <summary>What the game prints while it runs.</summary>
+    static string Printed(Action run)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try { run(); }
+        finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+
+    static float Volume(string name)
+    {
+        AudioMixer mixer = (AudioMixer)typeof(MenuOptions).GetField("_audioMixer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MenuOptions.Instance);
+        return mixer.GetFloat(name, out float volume) ? volume : 0f;
+    }
+
     [Fact]
     public void OptionsSetTheMixerAndTheSavedSettingsAndReplayTheTutorial()
     {
@@ -42,16 +59,28 @@ public class ServiceJobsTests
         // in Awake, rate and restore in Start.
         Assert.All(new[] { "Haptics", "iCloudSync", "ClearData", "Rate", "Restore" }, c => Assert.False(Active("OptionsMenu/List/" + c)));
         Assert.False(SceneRun.Find("OptionsMenu/List/Tutorial").GetComponent<Toggle>().isOn);
+        SceneRun.Play("toggle OptionsMenu/List/Haptics off");
+        Assert.True(GamePlayVariables.Instance.HapticEnable);
 
-        SceneRun.Play("toggle OptionsMenu/List/Music off", "toggle OptionsMenu/List/Sound off", "toggle OptionsMenu/List/Tutorial on",
-            "key Escape", "frames 60");
-        AudioMixer mixer = (AudioMixer)typeof(MenuOptions).GetField("_audioMixer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MenuOptions.Instance);
-        Assert.True(mixer.GetFloat("musicVol", out float music) && mixer.GetFloat("sfxVol", out float sfx) && music == -80f && sfx == -80f);
+        // The list scrolls to the last entry tapped.
+        SceneRun.Play("toggle OptionsMenu/List/Music off", "toggle OptionsMenu/List/Sound off", "toggle OptionsMenu/List/Tutorial on");
+        Assert.Equal(new Vector2(0f, 200f), SceneRun.Find("OptionsMenu/List").GetComponent<RectTransform>().anchoredPosition);
+        SceneRun.Play("key Escape", "frames 60");
+        Assert.Equal(new[] { -80f, -80f }, new[] { Volume("musicVol"), Volume("sfxVol") });
         Assert.Equal(0, PlayerPrefs.GetInt("MUSIC_ENABLE") + PlayerPrefs.GetInt("SFX_ENABLE"));
         Assert.False(Active("OptionsMenu"));
 
         SceneRun.Play("click MenuUI/TitlePanel/Play", "frames 10");
         Assert.True(Active("TutorialCanvas"));
+
+        // The Restore button, hidden, would ask the store on Apple's platforms.
+        Environment.SetEnvironmentVariable("UNITY_PLATFORM", "IPhonePlayer");
+        try { Assert.Contains("[Store] RestoreTransactions", Printed(SceneRun.Find("OptionsMenu/List/Restore").GetComponent<Button>().onClick.Invoke)); }
+        finally { Environment.SetEnvironmentVariable("UNITY_PLATFORM", null); }
+
+        // Relaunched with music and sound off, the mixer is lowered from the start.
+        SceneRun.Start(d => Seen(d, "i\tMUSIC_ENABLE\t0\ni\tSFX_ENABLE\t0\n"));
+        Assert.Equal(new[] { -80f, -80f }, new[] { Volume("musicVol"), Volume("sfxVol") });
     }
 
     [Fact]
@@ -85,6 +114,7 @@ public class ServiceJobsTests
         SceneRun.Play("click DebugMenu/ResetPrefs");
         Assert.Equal(0, PlayerPrefs.GetInt("BEST_SCORE") + PlayerPrefs.GetInt("TOTAL_KILL"));
         Assert.Equal(500, Prime31.P31Prefs.getInt("BEST_SCORE"));
+        Assert.Contains("BEST_SCORE : cloud 500 / local 0", Printed(() => SceneRun.Play("click DebugMenu/TestNetwork")));
         SceneRun.Play("click DebugMenu/LoadData");
         Assert.Equal(500, PlayerPrefs.GetInt("BEST_SCORE"));
         Assert.True(iCloudTools.TestICloudAccess());
@@ -153,6 +183,7 @@ public class ServiceJobsTests
         SceneRun.Play("click PauseCanvas/PauseButton");
         Assert.True(Active("DebugMenu"));
         Assert.Contains("TOTAL_KILL : 0", SceneRun.Text("DebugMenu/Stats"));
+        Assert.Contains("\nTOTAL_KILL : 0\n", Printed(() => SceneRun.Play("click DebugMenu/LogPrefs")));
         SceneRun.Play("click DebugMenu/Tnt");
         Assert.True(Active("PowerUpCanvas/Tnt"));
         SceneRun.Find("DebugMenu/Level").GetComponent<Slider>().value = 3f;
@@ -199,10 +230,7 @@ public class ServiceJobsTests
     {
         SceneRun.Start(d => Seen(d));
         GamePlayVariables.Instance.onlyBrickInstantiated = Resources.Load<GameObject>("Prefabs/Brick_Plain").GetComponent<PoolableObject>();
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try
+        string text = Printed(() =>
         {
             SceneRun.StartRun();
             SceneRun.Play("pause on", "click PauseMenu/Resume");
@@ -212,9 +240,7 @@ public class ServiceJobsTests
                 SceneRun.Play("click ReviveCanvas/Cancel", "frames 400", "click EndScreen/Retry", "frames 200"); // the interstitial plays to its end
                 GamePlayVariables.Instance.NoAdsActive = true;
             }
-        }
-        finally { Console.SetOut(console); }
-        string text = log.ToString();
+        });
         Assert.All(new[] { "design Game:start", "CustomEvent focusLost {deaths=0}", "design GameOver:DeathType:", "CustomEvent gameOver {kills=",
             "resource Source 0 Coins Reward:endOfGame", "design Ads:Interstitial:Opened" }, e => Assert.Contains(e, text));
         // Two runs ended; the second retry, ads removed, showed none.

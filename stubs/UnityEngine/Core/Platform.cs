@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine: Time, Input, Screen, Application, Cursor, QualitySettings, SleepTimeout, Debug.
+// Application.platform is Android unless UNITY_PLATFORM names another (IPhonePlayer, OSXPlayer).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -85,7 +86,8 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static RuntimePlatform platform =>
+            Enum.TryParse(Environment.GetEnvironmentVariable("UNITY_PLATFORM"), true, out RuntimePlatform p) ? p : RuntimePlatform.Android;
         public static bool isEditor => false;
         public static string dataPath => Path.Combine(Directory.GetCurrentDirectory(), "Data");
         public static string identifier => "com.example.game";

@@ -1,6 +1,7 @@
 // Stands in for Unity IAP (UnityEngine.Purchasing and .Security): a store that answers "unpaid".
 // Initialize offers the configured products at $0.99 (next frame, as the real store answers later); a purchase is declined.
 // Only the host (a test) can complete a purchase (UnityPurchasing.HostCompletePurchase). No receipt can be validated.
+// A restore of transactions (Apple's) prints and finds nothing bought.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -100,7 +101,11 @@ namespace UnityEngine.Purchasing
         {
             public ProductCollection products { get; } = new ProductCollection();
             public T GetExtension<T>() where T : IStoreExtension => (T)(object)this;
-            public void RestoreTransactions(Action<bool> callback) => callback(false);
+            public void RestoreTransactions(Action<bool> callback)
+            {
+                Console.WriteLine("[Store] RestoreTransactions: nothing bought");
+                callback(false);
+            }
 
             public void InitiatePurchase(Product product)
             {

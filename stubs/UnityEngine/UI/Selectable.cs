@@ -1,5 +1,6 @@
 // Stands in for Unity's UI controls (Selectable, Navigation, Button, Toggle, Slider, InputField): values and events as
-// in Unity; the host clicks a button with Button.HostClick. No input is routed to them.
+// in Unity; the host clicks a button with Button.HostClick and sets a toggle with Toggle.HostSet, each selecting the control
+// first as a tap does through the EventSystem. No other input is routed to them.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -50,10 +51,13 @@ namespace UnityEngine.UI
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
 
-        /// <summary>Host API (not Unity's): a click on the button; as in Unity, only an active, interactable button answers.</summary>
+        /// <summary>Host API (not Unity's): a click on the button; as in Unity, only an active, interactable button answers,
+        /// and the tap selects it before the click.</summary>
         public static void HostClick(Button button)
         {
-            if (button.IsActive() && button.IsInteractable()) button.onClick.Invoke();
+            if (!button.IsActive() || !button.IsInteractable()) return;
+            button.Select();
+            button.onClick.Invoke();
         }
     }
 
@@ -74,6 +78,15 @@ namespace UnityEngine.UI
                 _isOn = value;
                 onValueChanged.Invoke(value);
             }
+        }
+
+        /// <summary>Host API (not Unity's): a tap that leaves the toggle on or off; as a button, only an active,
+        /// interactable toggle answers, and the tap selects it first.</summary>
+        public static void HostSet(Toggle toggle, bool on)
+        {
+            if (!toggle.IsActive() || !toggle.IsInteractable()) return;
+            toggle.Select();
+            toggle.isOn = on;
         }
     }
 

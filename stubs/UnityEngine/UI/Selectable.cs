@@ -43,6 +43,14 @@ namespace UnityEngine.UI
         {
             if (EventSystem.current != null) EventSystem.current.SetSelectedGameObject(gameObject);
         }
+
+        /// <summary>Host API (not Unity's): a tap selects an active, interactable control; false when it takes no tap.</summary>
+        protected bool HostTap()
+        {
+            if (!IsActive() || !IsInteractable()) return false;
+            Select();
+            return true;
+        }
     }
 
     public class Button : Selectable
@@ -55,9 +63,7 @@ namespace UnityEngine.UI
         /// and the tap selects it before the click.</summary>
         public static void HostClick(Button button)
         {
-            if (!button.IsActive() || !button.IsInteractable()) return;
-            button.Select();
-            button.onClick.Invoke();
+            if (button.HostTap()) button.onClick.Invoke();
         }
     }
 
@@ -84,9 +90,7 @@ namespace UnityEngine.UI
         /// interactable toggle answers, and the tap selects it first.</summary>
         public static void HostSet(Toggle toggle, bool on)
         {
-            if (!toggle.IsActive() || !toggle.IsInteractable()) return;
-            toggle.Select();
-            toggle.isOn = on;
+            if (toggle.HostTap()) toggle.isOn = on;
         }
     }
 

@@ -99,9 +99,10 @@ public class ArrowWeaponController : ProjectileWeaponController
         enemyHitted = false;
         arrowSpriteRenderer.sortingLayerName = "Projectiles Front";
         arrowPhysic.enabled = true;
-        // Cancels a pending fade or destroy coroutine from the previous use, which would otherwise
-        // pool this arrow mid-flight.
+        // Cancels a pending fade or destroy coroutine or delayed DestroyArrow from the previous
+        // use, which would otherwise pool this arrow mid-flight.
         StopAllCoroutines();
+        CancelInvoke();
         arrowTrailRenderer.Clear();
         arrowTrailRenderer.enabled = true;
         arrowTrailRenderer.time = initialTimeOfTrail;
@@ -374,11 +375,10 @@ public class ArrowWeaponController : ProjectileWeaponController
                 isGrounded = true;
             }
 
-            // avoid that the emptyBrick event is called before that the arrow is poolable
-            StartCoroutine(WaitForOneFrameBeforeAction());
-
             if (type == PoolableObject.Types.Hammer_arrow && !isTntArrow)
             {
+                // avoid that the emptyBrick event is called before that the arrow is poolable
+                StartCoroutine(WaitForOneFrameBeforeAction());
                 if (!shockWaveEmitted)
                 {
                     EmitHammerWave();

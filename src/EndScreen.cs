@@ -360,10 +360,8 @@ public class EndScreen : MonoBehaviour
             AndroidJavaClass pluginClass = new AndroidJavaClass("org.roid.sharp.ILBridge");
             pluginClass.CallStatic("mediaLoadVideo");
 
-            // The reward is granted straight after the native video load call, without waiting for
-            // a completion callback.
-            _ViewAdSuccess("");
-            AnalyticsManager.NewDesignEvent("Ads:Rewarded:Rewarded");
+            // The reward comes from OnRewardedEvent once the video has been watched.
+            AdsManager.ShowRewardedVideo(OnRewardedEvent);
         }
         else
         {

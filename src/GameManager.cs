@@ -964,7 +964,7 @@ public class GameManager : SingleMonoBehaviour<GameManager>
 		endScreen.gameObject.SetActive(true);
 		endScreen.GetObjectiveInfos(objectiveManager.CurrentObjectives, objectiveManager.objectiveDoneCount, characterSelect.objectiveCountTarget);
 
-		if (!GamePlayVariables.Instance.ICloudSyncEnable) {
+		if (GamePlayVariables.Instance.ICloudSyncEnable) {
 			endScreen.OnNewBestScore.AddListener(iCloudTools.SaveScoreOnTheCloud);
 		}
 		else {
@@ -1065,7 +1065,7 @@ public class GameManager : SingleMonoBehaviour<GameManager>
 	}
 
 	public void PayToRevive(int price) {
-		AnalyticsManager.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Source, "Coins", price, "Reward", "Revive");
+		AnalyticsManager.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Sink, "Coins", price, "Reward", "Revive");
 		// The total goes down before the count starts, because UpdateCoinHUD shows TotalCoin -
 		// diff as its starting value. With a negative diff, the HUD counts down from the old
 		// total.

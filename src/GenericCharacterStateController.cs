@@ -374,7 +374,8 @@ public class GenericCharacterStateController : MonoBehaviour
                     // With double jump, any airborne state may jump again until two jumps are
                     // counted. Example: walking, jump (_jumpCount 1), jump again (2), a third
                     // request is refused until landing resets the count to 0.
-                    if (currentState == CharacterStates.dying || currentState == CharacterStates.damaged || _jumpCount >= 2)
+                    if (currentState == CharacterStates.dying || currentState == CharacterStates.damaged ||
+                        currentState == CharacterStates.falling_to_death || _jumpCount >= 2)
                     {
                         condition = false;
                     }
@@ -404,12 +405,7 @@ public class GenericCharacterStateController : MonoBehaviour
                 break;
 
             case CharacterStates.dying:
-                // Dying and falling_to_death exclude each other, so a character that fell off
-                // cannot also be killed by hit points, and the reverse.
-                if (currentState == CharacterStates.falling_to_death)
-                {
-                    condition = false;
-                }
+                // Dying follows falling_to_death one second after the fall (OnCharacterDeath).
                 break;
 
             case CharacterStates.falling_to_death:
@@ -611,8 +607,8 @@ public class GenericCharacterStateController : MonoBehaviour
                 {
                     _meshRenderers[i].sortingLayerName = characterStayOnGroundScript.lastSortingLayerNameDetected;
                     // Example: lastSortingOrderDetected 1000, index 1, renderer 0 gives 1000 - 900
-                    // - 0 - 1 = 99. The index term here is subtracted unscaled, unlike in Start.
-                    _meshRenderers[i].sortingOrder = characterStayOnGroundScript.lastSortingOrderDetected - 900 - i - characterSelectableScript.index;
+                    // - 0 + 10 = 110, as in Start.
+                    _meshRenderers[i].sortingOrder = characterStayOnGroundScript.lastSortingOrderDetected - 900 - i - (-characterSelectableScript.index * 10);
                 }
 
                 StopCoroutine(SnowStepCoroutine());
@@ -655,7 +651,7 @@ public class GenericCharacterStateController : MonoBehaviour
                 for (int i = 0; i < _meshRenderers.Count; i++)
                 {
                     _meshRenderers[i].sortingLayerName = characterStayOnGroundScript.lastSortingLayerNameDetected;
-                    _meshRenderers[i].sortingOrder = characterStayOnGroundScript.lastSortingOrderDetected - 900 - i - characterSelectableScript.index;
+                    _meshRenderers[i].sortingOrder = characterStayOnGroundScript.lastSortingOrderDetected - 900 - i - (-characterSelectableScript.index * 10);
                 }
 
                 characterAnticipateGroundContactScript.enabled = false;
@@ -752,11 +748,12 @@ public class GenericCharacterStateController : MonoBehaviour
     {
         if (!IsInvincible)
         {
+            CharacterStates stateBeforeHit = currentState;
             TryStateChange(CharacterStates.damaged);
-            // The change can be refused (for example while dying), so hit points and the death
-            // type are touched only when the character really entered damaged. In the tutorial no
-            // hit point is lost.
-            if (!isInTutorial && currentState == CharacterStates.damaged)
+            // The change can be refused (for example while dying) or be a repeat while already
+            // damaged, so hit points and the death type are touched only when the character really
+            // entered damaged. In the tutorial no hit point is lost.
+            if (!isInTutorial && stateBeforeHit != CharacterStates.damaged && currentState == CharacterStates.damaged)
             {
                 HazardController hazard = enemy.GetComponent<HazardController>();
                 if (hazard)

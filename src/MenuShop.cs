@@ -198,7 +198,7 @@ public class MenuShop : MonoBehaviour
                 AndroidJavaClass javaClass = new AndroidJavaClass("org.roid.sharp.ILBridge");
                 javaClass.CallStatic("mediaLoadVideo");
                 Debug.Log("MyLog: TryBuy RewardedVideo");
-                Invoke("_ViewAdSuccess",1.0f);
+                AdsManager.ShowRewardedVideo(OnRewardedEvent);
             }
             else
             {

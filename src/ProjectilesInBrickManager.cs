@@ -28,11 +28,11 @@ public class ProjectilesInBrickManager : MonoBehaviour
     {
         if (projectilesContainer != null)
         {
-            // Removal while the children are enumerated can skip some if PoolObject reparents
-            // them.
-            foreach (Transform arrow in projectilesContainer.transform)
+            // Walks from the last child, because PoolObject reparents each arrow out of the
+            // container.
+            for (int i = projectilesContainer.transform.childCount - 1; i >= 0; i--)
             {
-                PoolManager.Instance.ProjectilePool.PoolObject(arrow.gameObject);
+                PoolManager.Instance.ProjectilePool.PoolObject(projectilesContainer.transform.GetChild(i).gameObject);
             }
         }
     }

@@ -22,7 +22,7 @@ public class RandomNumberGenerator
 
 	static public float GetRandomFloat(float min = 0.0f, float max = float.MaxValue)
 	{
-		float num = 0.0f;
+		float num = min;
 
 		if (_rnd == null) 
 		{
@@ -32,8 +32,9 @@ public class RandomNumberGenerator
 		if(max != min)
 		{
 			// Result scale is 2 raised to a random exponent, then wrapped by the range width, so
-			// values are not spread evenly between min and max.
-			num = (float)((_rnd.NextDouble () * 2.0f - 1.0f) * Math.Pow(2.0f, (float)_rnd.Next(-126, 128))) % (max - min) + min;
+			// values are not spread evenly between min and max. The base is not negative, so the
+			// wrapped value never falls below min.
+			num = (float)(_rnd.NextDouble () * Math.Pow(2.0f, (float)_rnd.Next(-126, 128))) % (max - min) + min;
 		}
 		return num;
 	}

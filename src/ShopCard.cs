@@ -277,7 +277,14 @@ public class ShopCard : MonoBehaviour
         }
         else if (_type == MenuShop.ShopArticleType.BronzePack || _type == MenuShop.ShopArticleType.SilverPack || _type == MenuShop.ShopArticleType.GoldPack)
         {
-            _hardCurrencyObj.SetActive(true);
+            if(_hardPriceTxt.text == string.Empty)
+            {
+                _notConnectedObj.SetActive(true);
+            }
+            else
+            {
+                _hardCurrencyObj.SetActive(true);
+            }
         }
         else if(_type == MenuShop.ShopArticleType.RewardedVideo)
         {

@@ -56,13 +56,14 @@ public class TouchFeedback : MonoBehaviour
 
             if (InputManager.IsMoving)
             {               
-                _dot.anchoredPosition = InputManager.StartPosRaw;
+                // Screen pixels are scaled by the ratios into the canvas's reference units.
+                _dot.anchoredPosition = Vector2.Scale(InputManager.StartPosRaw, new Vector2(_ratioX, _ratioY));
                 _arrowParent.anchoredPosition = _dot.anchoredPosition;
                 // The arrow points against the drag axis.
-                Vector2 _dir = -InputManager.AxisRaw;
+                Vector2 _dir = -Vector2.Scale(InputManager.AxisRaw, new Vector2(_ratioX, _ratioY));
                 _arrowParent.rotation = Quaternion.LookRotation(_dir, Vector3.up);
 
-                // The length follows the raw drag distance, shortened by half the z offset.
+                // The length follows the scaled drag distance, shortened by half the z offset.
                 _arrow.sizeDelta = new Vector2(_dir.magnitude - (_arrow.anchoredPosition3D.z * 0.5f), _arrow.sizeDelta.y);
             }
         }
@@ -87,7 +88,7 @@ public class TouchFeedback : MonoBehaviour
 
     public void ShowTouchFeedback(Vector2 pos)
     {
-        _dotJump.anchoredPosition = pos;
+        _dotJump.anchoredPosition = Vector2.Scale(pos, new Vector2(_ratioX, _ratioY));
         _jumpAnimator.SetTrigger("Show");
     }
 }

@@ -137,10 +137,13 @@ public class TutorialManager : MonoBehaviour
         _touchIconAnimator.SetTrigger("Hide");
 		_leftTouchIconAnimator.SetTrigger("Hide");
 
-        // Removing listeners first keeps pending arrow or jump counts from advancing phases after
-        // the skip.
+        // Removing listeners first keeps pending arrow or jump counts, or the bird's death, from
+        // advancing phases after the skip; the jump feedback stops with them.
         OnJumpShotEvent.RemoveAllListeners();
         OnArrowShotEvent.RemoveAllListeners();
+        InputManager.OnActionKeyPressed.RemoveListener(ShowJumpFeedBack);
+        if (_tutoEnemy != null)
+            _tutoEnemy.GetComponent<EnemyOnDamage>().OnDeathAnimationEnded.RemoveListener(UpdateTutorialPhase);
 		touchFeedback.SetActive(GamePlayVariables.Instance.ShootHelperEnable);
 
         StopAllCoroutines();

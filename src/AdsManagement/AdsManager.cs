@@ -47,8 +47,7 @@ namespace AdsManagement
 
 	    public static bool isRewardedVideoAvailable ()
         { 
-		    IronSourceAgent.singleton.isRewardedVideoAvailable();
-            return true;
+		    return IronSourceAgent.singleton.isRewardedVideoAvailable();
         }
 
 

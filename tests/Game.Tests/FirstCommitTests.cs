@@ -23,6 +23,7 @@ public class FirstCommitTests
         for (int i = 0; i < 200; i++)
         {
             Assert.InRange(RandomNumberGenerator.GetRandomInt(3, 7), 3, 6);
+            Assert.InRange(RandomNumberGenerator.GetRandomFloat(0f, 1f), 0f, 1f);
         }
     }
 

@@ -101,7 +101,7 @@ public class PlayJobsTests
         Assert.Equal(States.walking, Archer().currentState);
         Assert.Equal(0f, Archer().transform.position.y, 2);
         SceneRun.Play("frames 400");
-        Assert.Equal(States.falling_to_death, Archer().currentState);
+        Assert.Equal(States.dying, Archer().currentState);
 
         // A second tap in the air: ignored by the first archer, a double jump for the second.
         Begin("Brick_PowerUps");
@@ -110,6 +110,11 @@ public class PlayJobsTests
         Begin("Brick_PowerUps", Unlocked, "Archer1");
         SceneRun.Play("key Space", "frames 6", "key Space");
         Assert.True(HighestFeet("Archer1", 40) > 4f);
+        // Its jump left is refused once it falls to death.
+        Begin("Brick_Gap", Unlocked, "Archer1");
+        for (int i = 0; i < 300 && Archer("Archer1").currentState != States.falling_to_death; i++) EngineHost.Step();
+        SceneRun.Play("key Space");
+        Assert.Equal(States.falling_to_death, Archer("Archer1").currentState);
     }
 
     [Fact]

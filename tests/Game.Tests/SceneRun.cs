@@ -30,6 +30,17 @@ public static class SceneRun
 
     public static GameObject Find(string path) => Program.Find(path);
 
+    /// <summary>What the game prints while it runs.</summary>
+    public static string Printed(Action run)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try { run(); }
+        finally { Console.SetOut(console); }
+        return log.ToString();
+    }
+
     public static string Text(string path) => Find(path).GetComponent<Text>().text;
 
     /// <summary>From the menu into a run, past the tutorial (already seen).</summary>

@@ -45,7 +45,8 @@ public class ScreenJobsTests
         Assert.Equal((100 + coins).ToString(), Text("ScoringUI/Coin"));
         Assert.False(Find("EndScreen/Leaderboard").GetComponent<Button>().interactable);
 
-        Play("click EndScreen/Doubler", "frames 130", "click EndScreen/PopUpVideoReward/Ok", "frames 200");
+        string shown = Printed(() => Play("click EndScreen/Doubler", "frames 160", "click EndScreen/PopUpVideoReward/Ok", "frames 200"));
+        Assert.Contains("[IronSource] rewarded video", shown);
         Assert.Equal((2 * coins).ToString(), Text("EndScreen/GainedCoin"));
         Assert.Equal(100 + 2 * coins, PlayerPrefs.GetInt("TOTAL_COIN"));
         Assert.False(Find("EndScreen/Doubler").GetComponent<Button>().interactable);
@@ -111,8 +112,12 @@ public class ScreenJobsTests
         Assert.True(Find("ScoringUI/Coin").GetComponent<Animator>().GetBool("NotEnough"));
         Assert.Equal(1, GamePlayVariables.Instance.TntLvl);
 
-        Play("click ShopMenu/Cards/FreeCoins", "frames 70", "click ShopMenu/InfoPopUp/Ok", "frames 150");
+        // A second tap while the video plays finds none available.
+        string shown = Printed(() => Play("click ShopMenu/Cards/FreeCoins", "frames 30", "click ShopMenu/Cards/FreeCoins", "frames 140",
+            "click ShopMenu/InfoPopUp/Ok", "frames 150"));
         Assert.Equal("350", Text("ScoringUI/Coin"));
+        Assert.Contains("[IronSource] rewarded video", shown);
+        Assert.Contains("design Ads:Rewarded:NoAdAvailable", shown);
 
         Play("click ShopMenu/Cards/CoinDoubler", "frames 5", "click ShopMenu/Cards/GoldPack", "frames 5");
         Assert.False(GamePlayVariables.Instance.CoinDoublerActive);

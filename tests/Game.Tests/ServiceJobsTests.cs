@@ -33,17 +33,6 @@ public class ServiceJobsTests
 
     static bool Active(string path) => SceneRun.Find(path).activeInHierarchy;
 
-    /// <summary>What the game prints while it runs.</summary>
-    static string Printed(Action run)
-    {
-        TextWriter console = Console.Out;
-        StringWriter log = new StringWriter();
-        Console.SetOut(log);
-        try { run(); }
-        finally { Console.SetOut(console); }
-        return log.ToString();
-    }
-
     static float Volume(string name)
     {
         AudioMixer mixer = (AudioMixer)typeof(MenuOptions).GetField("_audioMixer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(MenuOptions.Instance);
@@ -75,7 +64,7 @@ public class ServiceJobsTests
 
         // The Restore button, hidden, would ask the store on Apple's platforms.
         Environment.SetEnvironmentVariable("UNITY_PLATFORM", "IPhonePlayer");
-        try { Assert.Contains("[Store] RestoreTransactions", Printed(SceneRun.Find("OptionsMenu/List/Restore").GetComponent<Button>().onClick.Invoke)); }
+        try { Assert.Contains("[Store] RestoreTransactions", SceneRun.Printed(SceneRun.Find("OptionsMenu/List/Restore").GetComponent<Button>().onClick.Invoke)); }
         finally { Environment.SetEnvironmentVariable("UNITY_PLATFORM", null); }
 
         // Relaunched with music and sound off, the mixer is lowered from the start.
@@ -89,12 +78,20 @@ public class ServiceJobsTests
         SceneRun.Start(d => Seen(d));
         SceneRun.Play("click MenuUI/TitlePanel/Options", "frames 10", "toggle OptionsMenu/List/InvertTapArea on",
             "toggle OptionsMenu/List/InvertShootDirection on", "toggle OptionsMenu/List/ShootHelper on", "click OptionsMenu/Back", "frames 60");
-        SceneRun.StartRun();
-        SceneRun.Play("down 100 500", "frames 10");
-        Assert.True(Archer.position.y > 1f);
-        SceneRun.Play("up", "frames 60", "down 1500 500", "move 1600 600");
-        Assert.True(Active("TouchFeedback"));
-        Assert.Equal(new Vector2(1500f, 500f), SceneRun.Find("TouchFeedback/Dot").GetComponent<RectTransform>().anchoredPosition);
+        // On a screen half the canvas's reference size, the helper's marks are scaled up to it.
+        Screen.SetResolution(960, 540, true);
+        try
+        {
+            UnityEngine.SceneManagement.SceneManager.LoadScene(GameScene.Name);
+            EngineHost.Step(2);
+            SceneRun.StartRun();
+            SceneRun.Play("down 50 250", "frames 10");
+            Assert.True(Archer.position.y > 1f);
+            SceneRun.Play("up", "frames 60", "down 750 250", "move 800 300");
+            Assert.True(Active("TouchFeedback"));
+            Assert.Equal(new Vector2(1500f, 500f), SceneRun.Find("TouchFeedback/Dot").GetComponent<RectTransform>().anchoredPosition);
+        }
+        finally { Screen.SetResolution(1920, 1080, true); }
         SceneRun.Play("up", "frames 20");
         Vector3 arrow = UnityEngine.Object.FindObjectOfType<ArrowWeaponController>().transform.position;
         Assert.True(arrow.x > 1f && arrow.y > 2f);
@@ -114,7 +111,7 @@ public class ServiceJobsTests
         SceneRun.Play("click DebugMenu/ResetPrefs");
         Assert.Equal(0, PlayerPrefs.GetInt("BEST_SCORE") + PlayerPrefs.GetInt("TOTAL_KILL"));
         Assert.Equal(500, Prime31.P31Prefs.getInt("BEST_SCORE"));
-        Assert.Contains("BEST_SCORE : cloud 500 / local 0", Printed(() => SceneRun.Play("click DebugMenu/TestNetwork")));
+        Assert.Contains("BEST_SCORE : cloud 500 / local 0", SceneRun.Printed(() => SceneRun.Play("click DebugMenu/TestNetwork")));
         SceneRun.Play("click DebugMenu/LoadData");
         Assert.Equal(500, PlayerPrefs.GetInt("BEST_SCORE"));
         Assert.True(iCloudTools.TestICloudAccess());
@@ -183,7 +180,7 @@ public class ServiceJobsTests
         SceneRun.Play("click PauseCanvas/PauseButton");
         Assert.True(Active("DebugMenu"));
         Assert.Contains("TOTAL_KILL : 0", SceneRun.Text("DebugMenu/Stats"));
-        Assert.Contains("\nTOTAL_KILL : 0\n", Printed(() => SceneRun.Play("click DebugMenu/LogPrefs")));
+        Assert.Contains("\nTOTAL_KILL : 0\n", SceneRun.Printed(() => SceneRun.Play("click DebugMenu/LogPrefs")));
         SceneRun.Play("click DebugMenu/Tnt");
         Assert.True(Active("PowerUpCanvas/Tnt"));
         SceneRun.Find("DebugMenu/Level").GetComponent<Slider>().value = 3f;
@@ -230,7 +227,7 @@ public class ServiceJobsTests
     {
         SceneRun.Start(d => Seen(d));
         GamePlayVariables.Instance.onlyBrickInstantiated = Resources.Load<GameObject>("Prefabs/Brick_Plain").GetComponent<PoolableObject>();
-        string text = Printed(() =>
+        string text = SceneRun.Printed(() =>
         {
             SceneRun.StartRun();
             SceneRun.Play("pause on", "click PauseMenu/Resume");

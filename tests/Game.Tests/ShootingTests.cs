@@ -120,12 +120,37 @@ public class ShootingTests
         ProjectilesInBrickManager brick = new GameObject("Brick").AddComponent<ProjectilesInBrickManager>();
         Zone(layer, new Vector3(0f, -3f, 0f), new Vector2(20f, 1f)).transform.SetParent(brick.transform);
 
-        Shoot(new Vector2(0f, -20f), 0f);
-        EngineHost.Step(30);
-        Assert.Equal(1, lost);
-        Assert.Equal(layer == "Ground" ? 1 : 0, Arrows().Length);
+        for (int i = 0; i < 2; i++)
+        {
+            Shoot(new Vector2(0f, -20f), 0f);
+            EngineHost.Step(30);
+        }
+        Assert.Equal(2, lost);
+        Assert.Equal(layer == "Ground" ? 2 : 0, Arrows().Length);
         brick.RemoveProjectilesInBrick();
         Assert.Empty(Arrows());
+    }
+
+    [Fact]
+    public void AnArrowOnAHazardShrinksItsTrailBeforeItIsPooledAndThatPoolingSparesItsNextFlight()
+    {
+        ProjectilesInBrickManager brick = new GameObject("Brick").AddComponent<ProjectilesInBrickManager>();
+        GameObject spike = Zone("Ground", new Vector3(0f, -3f, 0f), new Vector2(20f, 1f));
+        spike.AddComponent<HazardWeaponCollision>();
+        spike.transform.SetParent(brick.transform);
+
+        Shoot(new Vector2(0f, -20f), 0f);
+        ArrowWeaponController arrow = Arrows().Single();
+        for (int i = 0; i < 60 && arrow.isFlying; i++) EngineHost.Step();
+        EngineHost.Step(5);
+        Assert.True(arrow.gameObject.activeSelf);
+
+        // Pooled with its brick, it flies again before the hazard's delayed pooling is due.
+        brick.RemoveProjectilesInBrick();
+        Shoot(new Vector2(20f, 0f), 5f);
+        Assert.Same(arrow, Arrows().Single());
+        EngineHost.Step(40);
+        Assert.True(arrow.gameObject.activeSelf && arrow.isFlying);
     }
 
     static GameObject Zone(string layer, Vector3 position, Vector2 size)

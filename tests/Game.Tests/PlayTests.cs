@@ -10,7 +10,7 @@ using States = GenericCharacterStateController.CharacterStates;
 /// scene (tutorial already seen, one kind of brick pinned) as the host does.
 /// </summary>
 [Collection("Engine")]
-public class PlayJobsTests
+public class PlayTests
 {
     const string FlatShot = "move 100 407", Unlocked = "i\tObjective0\t1\ni\tObjective1\t1\ni\tObjective2\t1\n";
 

@@ -9,7 +9,7 @@ using static SceneRun;
 /// The end screen, the pause and the shop, played from the start through the example's scene.
 /// </summary>
 [Collection("Engine")]
-public class ScreenJobsTests
+public class ScreenTests
 {
     /// <summary>Starts the scene on saved prefs ("i Key 1;i Other 2").</summary>
     static void StartWith(string prefs)

@@ -10,7 +10,7 @@ using Xunit;
 /// pinned): scoring, power-ups, death and revive through the scene and GameManager.
 /// </summary>
 [Collection("Engine")]
-public class RunJobsTests
+public class RunTests
 {
     const string FlatShot = "move 100 407", HighShot = "move 169 269";
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 [Collection("Engine")]
-public class FirstCommitTests
+public class HelperTests
 {
     [Fact]
     public void ASingletonKeepsTheFirstInstanceAndDestroysLaterCopies()

@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 /// the texts, played through the scene as the example host does.
 /// </summary>
 [Collection("Engine")]
-public class MenuJobsTests
+public class MenuTests
 {
     static string PrefsFile => Path.Combine(Environment.GetEnvironmentVariable("UNITY_PREFS_DIR"), "playerprefs.txt");
 

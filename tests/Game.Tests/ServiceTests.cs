@@ -14,7 +14,7 @@ using Xunit;
 /// scene's title menu as the example host does.
 /// </summary>
 [Collection("Engine")]
-public class ServiceJobsTests
+public class ServiceTests
 {
     static void Seen(string dir, string prefs = "", string cloud = "")
     {

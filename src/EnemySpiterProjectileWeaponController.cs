@@ -27,10 +27,10 @@ public class EnemySpiterProjectileWeaponController :ProjectileWeaponController
 
     void OnProjectileAttackCharacter(GameObject attackedCharacter)
     {
-        CharacterTakeDamage attackedCharacterStatesController = attackedCharacter.GetComponent<CharacterTakeDamage>();
-        if (attackedCharacterStatesController != null)
+        CharacterTakeDamage characterTakeDamage = attackedCharacter.GetComponent<CharacterTakeDamage>();
+        if (characterTakeDamage != null)
         {
-            attackedCharacterStatesController.OnEnemyDamageCharacter(gameObject, false);
+            characterTakeDamage.OnEnemyDamageCharacter(gameObject, false);
         }
         else
             throw new MissingComponentException("The character " + attackedCharacter.name + " misses the CharacterTakeDamage component");

@@ -3,9 +3,9 @@ using System;
 
 public static class GlobalTools
 {
-    public static String Vector3ToString(Vector3 Vector)
+    public static String Vector3ToString(Vector3 vector)
     {
-        return Vector.x + "x " + Vector.y + "y " + Vector.z + "z";
+        return vector.x + "x " + vector.y + "y " + vector.z + "z";
     }
 
     /// <summary>
@@ -13,8 +13,6 @@ public static class GlobalTools
     /// </summary>
     public static Vector2 Rotate(this Vector2 v)
     {
-        Vector2 tempV;
-        tempV = v;
-        return tempV;
+        return v;
     }
 }

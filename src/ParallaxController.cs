@@ -13,9 +13,9 @@ public class ParallaxController : UnityEngine.MonoBehaviour
 
     public void OnWorldMoves()
     {
-        for (int i = ParallaxSpawners.Length, j = 0; j < i; j++)
+        for (int i = 0; i < ParallaxSpawners.Length; i++)
         {
-            ParallaxSpawners[j].StartLayersMovement();
+            ParallaxSpawners[i].StartLayersMovement();
         }
     }
 

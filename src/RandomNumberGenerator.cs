@@ -22,7 +22,7 @@ public class RandomNumberGenerator
 
 	static public float GetRandomFloat(float min = 0.0f, float max = float.MaxValue)
 	{
-		float num = min;
+		float result = min;
 
 		if (_rnd == null) 
 		{
@@ -34,8 +34,8 @@ public class RandomNumberGenerator
 			// Result scale is 2 raised to a random exponent, then wrapped by the range width, so
 			// values are not spread evenly between min and max. The base is not negative, so the
 			// wrapped value never falls below min.
-			num = (float)(_rnd.NextDouble () * Math.Pow(2.0f, (float)_rnd.Next(-126, 128))) % (max - min) + min;
+			result = (float)(_rnd.NextDouble () * Math.Pow(2.0f, _rnd.Next(-126, 128))) % (max - min) + min;
 		}
-		return num;
+		return result;
 	}
 }

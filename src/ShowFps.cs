@@ -31,9 +31,7 @@ public class ShowFps : MonoBehaviour
         frames++;
         if (timeleft <= 0.0)
         {
-            float _fps = accum / frames;
-            string _formatString = string.Format("{0:F2} FPS", _fps);
-            guiText.text = _formatString;
+            guiText.text = string.Format("{0:F2} FPS", accum / frames);
 
             timeleft = updateInterval;
             accum = 0.0F;

@@ -22,10 +22,10 @@ public class TutorialBrickSpawner : WorldBrickSpawner
             GameObject newBrick = PoolManager.Instance.BrickTutorialPool.GetObjectForType(PoolableObject.Types.Brick_Tutorial_00, false);
             PlaceBrickInWorld(newBrick);
             brickFactory.InitBrickContent(newBrick);
-            PoolableObject childScript = newBrick.GetComponent<PoolableObject>();
+            PoolableObject poolableObject = newBrick.GetComponent<PoolableObject>();
             // SpawnedBricks keeps each prefab type once only.
-            if (!SpawnedBricks.Contains(childScript.PrefabType))
-              SpawnedBricks.Add(childScript.PrefabType);
+            if (!SpawnedBricks.Contains(poolableObject.PrefabType))
+              SpawnedBricks.Add(poolableObject.PrefabType);
             OnNewBrickSpawnedEvent.Invoke(newBrick);
 		}
 	}

@@ -74,7 +74,7 @@ public class MenuOptions : MonoBehaviour
     {
         get
         {
-            if (this._optionsAnimator == (UnityEngine.Object)null)
+            if (this._optionsAnimator == null)
             {
                 this._optionsAnimator = this.GetComponent<Animator>();
             }
@@ -250,16 +250,16 @@ public class MenuOptions : MonoBehaviour
     }
     #endregion
 
-    private void SetVolume(string name, bool active)
+    private void SetVolume(string parameterName, bool active)
     {
         // -80 dB is the AudioMixer floor, so off means silent rather than merely quiet; 0 dB
-        // leaves the group at unity gain. The name must match an exposed mixer parameter.
+        // leaves the group at unity gain. The parameter name must match an exposed mixer parameter.
         float value = -80f;
         if (active)
         {
             value = 0f;
         }
-        this._audioMixer.SetFloat(name, value);
+        this._audioMixer.SetFloat(parameterName, value);
     }
     
 

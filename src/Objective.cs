@@ -62,9 +62,8 @@ public class Objective : MonoBehaviour
 
         public ObjectiveData Copy()
         {
-            // The constructor is passed false and the initializer then restores done. The copy's
-            // current starts at 0.
-            return new ObjectiveData(this.target, this.type, this.index, false) { done = done };
+            // The copy's current starts at 0.
+            return new ObjectiveData(this.target, this.type, this.index, done);
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ public static class iCloudTools
         // One key per objective, from "Objective0" to "Objective<count-1>".
         for (int i = 0; i < ObjectivesManager.objectiveCount; i++)
         {
-            AdditiveSet("Objective" + i);
+            AdditiveSet(ObjectivesManager.PLAYER_PREF_OBJ_PREFIX + i);
         }
 
         return true;
@@ -109,7 +109,7 @@ public static class iCloudTools
 
         for (int i = 0; i < ObjectivesManager.objectiveCount; i++)
         {
-            Save("Objective" + i);
+            Save(ObjectivesManager.PLAYER_PREF_OBJ_PREFIX + i);
         }
 
         return Synchronize();
@@ -128,10 +128,9 @@ public static class iCloudTools
     /// </summary>
     static bool Synchronize()
     {
-        bool res = false;
         Prime31.P31Prefs.synchronize();
 
-        return res;
+        return false;
     }
 
 

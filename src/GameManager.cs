@@ -489,11 +489,11 @@ public class GameManager : SingleMonoBehaviour<GameManager>
 	}
 	
 	void DisableMainCamera() {
-		mainCamera.gameObject.SetActive(false);
+		mainCamera.SetActive(false);
 	}
 	
 	void ChangeCamera() {
-		mainCamera.gameObject.SetActive(true);
+		mainCamera.SetActive(true);
 		MenuManager.Instance.DesactivateMenuCamera();
 	}
 
@@ -646,8 +646,8 @@ public class GameManager : SingleMonoBehaviour<GameManager>
 		m_viking.Recover();
 		noFallGround.SetPosAndGroundChecker(m_viking);
 		worldStateController.OnRecover();
-		pauseCanvasGO.gameObject.SetActive(true);
-		powerUpCanvasGO.gameObject.SetActive(true);
+		pauseCanvasGO.SetActive(true);
+		powerUpCanvasGO.SetActive(true);
 	}
 
 	#endregion		// PRIVATE_METHODS
@@ -824,7 +824,7 @@ public class GameManager : SingleMonoBehaviour<GameManager>
 			// moves, so it stays 0 during the revive menu.
 			GamePlayVariables.Instance.CurrentBulletTimeCoef = 0f;
 
-            reviveCanvasGO.gameObject.SetActive(true);
+            reviveCanvasGO.SetActive(true);
             scoringViewManager.ShowTotalCoin(TotalCoin);
 			_reviveMenu.StartReviveMenu(reason);
 		}
@@ -1089,34 +1089,34 @@ public class GameManager : SingleMonoBehaviour<GameManager>
 	}
 
 	/// <summary>
-	/// Counts the HUD coin text from (TotalCoin - price) up or down to TotalCoin. Callers must
+	/// Counts the HUD coin text from (TotalCoin - coinDiff) up or down to TotalCoin. Callers must
 	/// change TotalCoin first, then pass the signed difference. OnCoinUpdatedFinishEvent fires once
 	/// the counter has settled.
 	/// </summary>
-	IEnumerator UpdateCoinHUD(int price) {
-		scoringViewManager.coinText.text = (TotalCoin - price) + "";
+	IEnumerator UpdateCoinHUD(int coinDiff) {
+		scoringViewManager.coinText.text = (TotalCoin - coinDiff) + "";
 		
-		int coinDisplayed = TotalCoin - price;
-		int remainingCoin = price;
+		int coinDisplayed = TotalCoin - coinDiff;
+		int remainingCoin = coinDiff;
 
-		int modifyingvalue = remainingCoin / 60;
+		int coinStep = 0;
 		// Starting step: about one seventieth of the difference, at least 1 coin either way, so
 		// large totals finish in roughly 70 frames. For example, +350 steps 5 per frame and -35
 		// steps -1 per frame. With a difference of 0 the step stays 0 and the loop never runs.
 		if (remainingCoin > 0) {
-			modifyingvalue = Mathf.Max(remainingCoin / 70, 1);
+			coinStep = Mathf.Max(remainingCoin / 70, 1);
 		}
 		else if (remainingCoin < 0) {
-			modifyingvalue = Mathf.Min(remainingCoin / 70, -1);
+			coinStep = Mathf.Min(remainingCoin / 70, -1);
 		}
 		scoringViewManager.coinAnimator.SetTrigger("Update");
 		
 		// The loop runs one frame per step until the remaining amount is used up or changes sign.
 		// The last step can overshoot, which is why the final text below is set straight from
 		// TotalCoin.
-		while ((modifyingvalue < 0 && remainingCoin < 0) || (modifyingvalue > 0 && remainingCoin > 0)) {
-			remainingCoin -= modifyingvalue;
-			coinDisplayed += modifyingvalue;
+		while ((coinStep < 0 && remainingCoin < 0) || (coinStep > 0 && remainingCoin > 0)) {
+			remainingCoin -= coinStep;
+			coinDisplayed += coinStep;
 			scoringViewManager.coinText.text = coinDisplayed + "";
 			
 			yield return null;

@@ -62,8 +62,8 @@ public class GamePlayVariables : MonoBehaviour
 	public bool resetAllPurchase;
 	public debugVector debugShootTools;
 	/// <summary>
-	/// The starting values below are read only by other code; of the four, Awake applies only
-	/// startBootsCount and startHookCount, and only in debug mode.
+	/// Debug starting values: Awake applies startBootsCount and startHookCount, only in debug mode;
+	/// ObjectivesManager reads startObjectiveDone; startCoin is not read.
 	/// </summary>
 	public int startCoin;
 	public int startObjectiveDone;
@@ -765,8 +765,7 @@ public class GamePlayVariables : MonoBehaviour
 
         set
         {
-            int val = value ? 1 : 0;
-            PlayerPrefs.SetInt(PLAYER_ALREADY_PLAYED, val);
+            PlayerPrefs.SetInt(PLAYER_ALREADY_PLAYED, value ? 1 : 0);
         }
     }
 
@@ -822,8 +821,7 @@ public class GamePlayVariables : MonoBehaviour
 		
 		set 
 		{
-			int val = value ? 1 : 0;
-			PlayerPrefs.SetInt (MUSIC_ENABLE, val);
+			PlayerPrefs.SetInt (MUSIC_ENABLE, value ? 1 : 0);
 		}
 	}
 
@@ -835,8 +833,7 @@ public class GamePlayVariables : MonoBehaviour
         }
         set
         {
-            int val = value ? 1 : 0;
-            PlayerPrefs.SetInt(SHOOT_HELPER_ENABLED, val);
+            PlayerPrefs.SetInt(SHOOT_HELPER_ENABLED, value ? 1 : 0);
         }
     }
 
@@ -849,8 +846,7 @@ public class GamePlayVariables : MonoBehaviour
 		
 		set 
 		{
-			int val = value ? 1 : 0;
-			PlayerPrefs.SetInt (SFX_ENABLE, val);
+			PlayerPrefs.SetInt (SFX_ENABLE, value ? 1 : 0);
 		}
 	}
 	
@@ -863,8 +859,7 @@ public class GamePlayVariables : MonoBehaviour
 		
 		set 
 		{
-			int val = value ? 1 : 0;
-			PlayerPrefs.SetInt (ICLOUD_SYNC_ENABLE, val);
+			PlayerPrefs.SetInt (ICLOUD_SYNC_ENABLE, value ? 1 : 0);
 		}
 	}
 	
@@ -877,8 +872,7 @@ public class GamePlayVariables : MonoBehaviour
 		
 		set 
 		{
-			int val = value ? 1 : 0;
-			PlayerPrefs.SetInt (HAPTIC_ENABLE, val);
+			PlayerPrefs.SetInt (HAPTIC_ENABLE, value ? 1 : 0);
 		}
 	}
 
@@ -891,8 +885,7 @@ public class GamePlayVariables : MonoBehaviour
 		
 		set 
 		{
-			int val = value ? 1 : 0;
-			PlayerPrefs.SetInt (INVERT_TAP_AREA, val);
+			PlayerPrefs.SetInt (INVERT_TAP_AREA, value ? 1 : 0);
 		}
 	}
 
@@ -906,8 +899,7 @@ public class GamePlayVariables : MonoBehaviour
 
         set
         {
-            int val = value ? 1 : 0;
-            PlayerPrefs.SetInt(INVERT_SHOOT_DIRECTION, val);
+            PlayerPrefs.SetInt(INVERT_SHOOT_DIRECTION, value ? 1 : 0);
         }
     }
 
@@ -1021,7 +1013,7 @@ public class GamePlayVariables : MonoBehaviour
         currentSessionPlayTime = 0;
         // An aspect ratio wider than 1.6 (for example 1920/1080 ≈ 1.78) resets the force
         // coefficient to 1; the default 1.6 stays only on squarer screens such as 4:3 ≈ 1.33.
-        if((float)Screen.width / (float)Screen.height > 1.6f)
+        if((float)Screen.width / Screen.height > 1.6f)
         {
             iPadRatioForceCoef = 1;
         }

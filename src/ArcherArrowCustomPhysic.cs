@@ -30,10 +30,10 @@ public class ArcherArrowCustomPhysic : MonoBehaviour
 
     void FixedUpdate()
     {
-        Vector2 force = new Vector2(AppliedHorizontalSpeed, AppliedVerticalForce);
+        Vector2 velocity = new Vector2(AppliedHorizontalSpeed, AppliedVerticalForce);
         // The position uses this step's vertical speed before gravity is applied, an explicit
         // Euler step.
-        rb2D.MovePosition(rb2D.position + force * Time.fixedDeltaTime);
+        rb2D.MovePosition(rb2D.position + velocity * Time.fixedDeltaTime);
         // With WorldGravity 10, multiplier 1 and a step of 0.02, the vertical speed drops by 0.2
         // per step.
         AppliedVerticalForce -= GamePlayVariables.Instance.WorldGravity * GravityMultiplier * Time.fixedDeltaTime;
@@ -46,16 +46,16 @@ public class ArcherArrowCustomPhysic : MonoBehaviour
 
     public void ApplyRotation()
     {
-        Vector2 force = Vector2.right * AppliedHorizontalSpeed * Time.deltaTime;
-        force += Vector2.up * AppliedVerticalForce * Time.deltaTime;
+        Vector2 direction = Vector2.right * AppliedHorizontalSpeed * Time.deltaTime;
+        direction += Vector2.up * AppliedVerticalForce * Time.deltaTime;
 
         // With both speeds zero, Atan2 would give no meaningful direction, so the last rotation is
         // kept.
-        if (force != Vector2.zero)
+        if (direction != Vector2.zero)
         {
             // Only the sprite child is rotated, to face the direction of travel; scaling by
             // deltaTime does not change the angle.
-            float angle = Mathf.Atan2(force.y, force.x) * Mathf.Rad2Deg;
+            float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
             SpriteTransform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
         }
     }

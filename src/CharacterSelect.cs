@@ -70,15 +70,15 @@ public class CharacterSelect : MonoBehaviour
 				objectiveCountTarget = characters[i].objectiveNeededToUnlock;
 			}
 		}
-		int noLocked = 0;
+		int unlockedCount = 0;
 		foreach(CharacterSelectable chara in characters)
         {
 			if (!chara.locked)
-				noLocked += 1;
+				unlockedCount += 1;
 		}
 		// Selection opens with two or more unlocked characters; otherwise the first is the only
 		// one playable.
-		if (noLocked >= 2)
+		if (unlockedCount >= 2)
 			characterSelectionAvaliable = true;
         else
         {

@@ -32,7 +32,7 @@ public class HudColorManager : MonoBehaviour
     {
         Color color;
 
-		if(isInDarkZone == true){
+		if(isInDarkZone){
 			color = GamePlayVariables.Instance.darkZoneColor;
 		}else{
 			color = GamePlayVariables.Instance.defaultColor;

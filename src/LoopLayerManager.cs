@@ -80,7 +80,7 @@ public class LoopLayerManager : MonoBehaviour
     {
         // Stops within littleGap of full volume and then snaps to 1. For example, a fadeSpeed of 2
         // takes about 1.9 seconds from silence.
-        while (src.volume < (1 < littleGap ? 0f : 1 - littleGap))
+        while (src.volume < 1 - littleGap)
         {
             src.volume += Time.deltaTime / GamePlayVariables.Instance.fadeSpeed;
             yield return 0;

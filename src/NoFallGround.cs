@@ -64,7 +64,7 @@ public class NoFallGround : MonoBehaviour
     {
         _animator.SetBool("active", true);
         _noFallCollider.enabled = true;
-        bool activeTheColliders = false;
+        bool realGroundFound = false;
         // Five-second grace period before grounding is checked at all.
         timer = 5.0f;
 
@@ -74,7 +74,7 @@ public class NoFallGround : MonoBehaviour
             yield return null;
         }
 
-        while (!activeTheColliders)
+        while (!realGroundFound)
         {
             foreach (var checker in groundCheckList)
             {
@@ -96,12 +96,12 @@ public class NoFallGround : MonoBehaviour
                     if (col.tag != "NoFallGround")
                         hasOnlyNoFall = false;
                 }
-                activeTheColliders = !hasOnlyNoFall;
+                realGroundFound = !hasOnlyNoFall;
             }
             yield return null;
         }
 
-        //when grounded active colliders
+        //when grounded, the no-fall collider goes
         _noFallCollider.enabled = false;
         _animator.SetBool("active", false);
 

@@ -72,7 +72,7 @@ public class ObjectivesManager : MonoBehaviour
         for (int i = 0; i < _gameObjectives.Count; i++)
         {
             // A missing key reads as 0, meaning not done.
-            _gameObjectives[i].done = PlayerPrefs.GetInt(PLAYER_PREF_OBJ_PREFIX + i) == 1 ? true : false;
+            _gameObjectives[i].done = PlayerPrefs.GetInt(PLAYER_PREF_OBJ_PREFIX + i) == 1;
             // In debug mode the first startObjectiveDone objectives count as done whatever was
             // saved.
             if (GamePlayVariables.Instance.debugMode && i < GamePlayVariables.Instance.startObjectiveDone)

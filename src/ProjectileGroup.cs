@@ -23,7 +23,7 @@ public class ProjectileGroup : MonoBehaviour
         if (gameObject != null)
         {
             int nbNotFlyingArrow = 0;
-            int nbHittedByArrow = 0;
+            int nbMissedArrows = 0;
             foreach (ArrowWeaponController arrow in arrows)
             {
                 // The null check runs after the arrow is dereferenced, so only the later check in
@@ -33,15 +33,15 @@ public class ProjectileGroup : MonoBehaviour
                     nbNotFlyingArrow++;
                     if (arrow != null && !arrow.enemyHitted)
                     {
-                        nbHittedByArrow++;
+                        nbMissedArrows++;
                     }
                 }
             }
             // Assumes a volley of exactly three arrows. Other sizes never reach cleanup here.
             if (nbNotFlyingArrow == 3)
             {
-                // This counts arrows that missed. When all three missed, the combo resets.
-                if(nbHittedByArrow == 3)
+                // When all three missed, the combo resets.
+                if(nbMissedArrows == 3)
                 {
                     comboResetEvent.Invoke();
                 }

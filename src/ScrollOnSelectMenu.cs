@@ -33,7 +33,7 @@ public class ScrollOnSelectMenu : MonoBehaviour
             if (i == 0)
             {
                 newNav.selectOnRight = backButton;
-            } else if(i > 0)
+            } else
             {
                 if (this.transform.GetChild(i - 1).GetComponent<Button>() != null)
                     newNav.selectOnRight = this.transform.GetChild(i - 1).GetComponent<Button>();
@@ -50,10 +50,7 @@ public class ScrollOnSelectMenu : MonoBehaviour
             else
                 newNav.selectOnLeft = this.transform.GetChild(i + 1).GetComponent<Toggle>();
 
-            if (this.transform.GetChild(i).GetComponent<Button>() != null)
-                newNav.selectOnUp = backButton;
-            else
-                newNav.selectOnUp = backButton;
+            newNav.selectOnUp = backButton;
 
             if (this.transform.GetChild(i).GetComponent<Button>() != null)
                 this.transform.GetChild(i).GetComponent<Button>().navigation = newNav;

@@ -60,11 +60,11 @@ public class TouchFeedback : MonoBehaviour
                 _dot.anchoredPosition = Vector2.Scale(InputManager.StartPosRaw, new Vector2(_ratioX, _ratioY));
                 _arrowParent.anchoredPosition = _dot.anchoredPosition;
                 // The arrow points against the drag axis.
-                Vector2 _dir = -Vector2.Scale(InputManager.AxisRaw, new Vector2(_ratioX, _ratioY));
-                _arrowParent.rotation = Quaternion.LookRotation(_dir, Vector3.up);
+                Vector2 arrowDir = -Vector2.Scale(InputManager.AxisRaw, new Vector2(_ratioX, _ratioY));
+                _arrowParent.rotation = Quaternion.LookRotation(arrowDir, Vector3.up);
 
                 // The length follows the scaled drag distance, shortened by half the z offset.
-                _arrow.sizeDelta = new Vector2(_dir.magnitude - (_arrow.anchoredPosition3D.z * 0.5f), _arrow.sizeDelta.y);
+                _arrow.sizeDelta = new Vector2(arrowDir.magnitude - (_arrow.anchoredPosition3D.z * 0.5f), _arrow.sizeDelta.y);
             }
         }
     }

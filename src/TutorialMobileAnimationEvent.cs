@@ -58,11 +58,11 @@ public class TutorialMobileAnimationEvent : MonoBehaviour {
         _rightModalAnimator.SetBool("visible",visible == 1);
         // Half the horizontal field of view in radians, worked out from the vertical field of view
         // and the screen aspect ratio.
-        float cameraFOV = 2 * 0.5f * Mathf.Deg2Rad * Camera.main.fieldOfView / Screen.height * Screen.width / 2;
-        float alpha = cameraFOV * 0.33f;
+        float halfHorizontalFov = Mathf.Deg2Rad * Camera.main.fieldOfView / Screen.height * Screen.width / 2;
+        float alpha = halfHorizontalFov * 0.33f;
         // Offsets the modal to a third of the half view angle, at the camera's distance to z of 0.
-        var calculatedX = -Camera.main.transform.position.z / Mathf.Cos(alpha) * Mathf.Sin(alpha);
-        _modalParent.transform.position = new Vector3(Camera.main.transform.position.x + calculatedX, _modalParent.transform.position.y ,_modalParent.transform.position.z);
+        var offsetX = -Camera.main.transform.position.z / Mathf.Cos(alpha) * Mathf.Sin(alpha);
+        _modalParent.transform.position = new Vector3(Camera.main.transform.position.x + offsetX, _modalParent.transform.position.y ,_modalParent.transform.position.z);
 
     }
 

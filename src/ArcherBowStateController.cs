@@ -107,13 +107,13 @@ public class ArcherBowStateController : MonoBehaviour
 		}
 
         /// Will return true if we can not change the state. For example, if the player is releasing the bow, then we cannot draw it.
-        if (CheckIfAbortOnStateCondition(newState) == true)
+        if (CheckIfAbortOnStateCondition(newState))
 		{
 			return;
 		}
 
         /// Will return true if our previous state was required before going to current state. Otherwise would returns false
-        if (CheckForValidStatePair(newState) == false)
+        if (!CheckForValidStatePair(newState))
         {
 			return;
 		}
@@ -224,7 +224,7 @@ public class ArcherBowStateController : MonoBehaviour
 	/// </summary>
 	private bool CheckForValidStatePair(ArcherBowState newState)
 	{
-		bool flag = true;
+		bool isValid = true;
 		switch (currentState)
 		{
 			case ArcherBowStateController.ArcherBowState.bow_drawing:
@@ -233,18 +233,18 @@ public class ArcherBowStateController : MonoBehaviour
                     // Cleared here because the walk request ends any airborne shot streak even
                     // though the state stays drawing.
                     _sameJumpShotCount = 0;
-                    flag = false;
+                    isValid = false;
                 }
 
 				if (newState == ArcherBowStateController.ArcherBowState.bow_stopped ||
                     newState == ArcherBowStateController.ArcherBowState.bow_in_air)
 				{
-					flag = false;
+					isValid = false;
 				}
                 break;
 			case ArcherBowStateController.ArcherBowState.bow_dying:
 				if (newState != ArcherBowStateController.ArcherBowState.bow_recovering)
-					flag = false;
+					isValid = false;
 				break;
 		}
 
@@ -253,7 +253,7 @@ public class ArcherBowStateController : MonoBehaviour
 		{
 			case ArcherBowStateController.ArcherBowState.bow_stopped:
 				if (currentState == ArcherBowStateController.ArcherBowState.bow_drawing)
-					flag = false;
+					isValid = false;
 				break;
 			case ArcherBowStateController.ArcherBowState.bow_walking:
 				if (currentState == ArcherBowStateController.ArcherBowState.bow_drawing)
@@ -262,7 +262,7 @@ public class ArcherBowStateController : MonoBehaviour
                     // character body still walks, so the lower body keeps moving while the bow
                     // stays drawn.
                     characterWalkingScript.Walk();
-                    flag = false;
+                    isValid = false;
 				}
 				break;
             case ArcherBowStateController.ArcherBowState.bow_drawing:
@@ -271,16 +271,16 @@ public class ArcherBowStateController : MonoBehaviour
 				// A release is only valid straight out of drawing, so a release request without a
 				// prior draw is ignored.
 				if (currentState != ArcherBowStateController.ArcherBowState.bow_drawing)
-					flag = false;
+					isValid = false;
 				break;
 			case ArcherBowStateController.ArcherBowState.bow_dying:
 				break;
 			case ArcherBowStateController.ArcherBowState.bow_in_air:
 				if (currentState == ArcherBowStateController.ArcherBowState.bow_drawing)
-					flag = false;
+					isValid = false;
 				break;
 		}
-		return flag;
+		return isValid;
 	}
 
 	/// <summary>
@@ -289,16 +289,8 @@ public class ArcherBowStateController : MonoBehaviour
 	/// </summary>
 	private bool CheckIfAbortOnStateCondition(ArcherBowState newState)
 	{
-		bool flag = false;
-		ArcherBowStateController.ArcherBowState archerBowState = currentState;
-		if (archerBowState != ArcherBowStateController.ArcherBowState.bow_releasing)
-		{
-		}
-		else if (newState == ArcherBowStateController.ArcherBowState.bow_drawing)
-		{
-            flag = true;
-		}
-		return flag;
+		return currentState == ArcherBowStateController.ArcherBowState.bow_releasing
+			&& newState == ArcherBowStateController.ArcherBowState.bow_drawing;
 	}
 
 	private void ProcessNewStateChange(ArcherBowState newState)
@@ -351,8 +343,7 @@ public class ArcherBowStateController : MonoBehaviour
                 archerTrajectoryPredictionScript.enabled = true;
 				archerDualAnimationScript.AnimationArcherDraw();
 
-                // The pooled sound object is placed at local zero before playing; the second
-                // argument and the pool's behavior when empty are not shown here.
+                // The pooled sound object is placed at local zero before playing.
                 GameObject sfxBend = PoolManager.Instance.AudioPool.GetObjectForType(PoolableObject.Types.SFX_bend_bow, false);
                 sfxBend.transform.localPosition = Vector3.zero;
                 sfxBend.GetComponent<SfxLauncher>().Play();

@@ -17,7 +17,7 @@ public class ArrowWeaponController : ProjectileWeaponController
     [HideInInspector] public UnityEvent OnProjectileLostEvent = new UnityEvent();
 
     private PoolableObject.Types type;
-    private ArrowCollisionDetector archerArrowScript;
+    private ArrowCollisionDetector collisionDetector;
     protected ArcherArrowCustomPhysic arrowPhysic;
     private TrailRenderer arrowTrailRenderer;
     protected SpriteRenderer arrowSpriteRenderer;
@@ -57,16 +57,16 @@ public class ArrowWeaponController : ProjectileWeaponController
     private void Awake()
     {
         type = GetComponent<PoolableObject>().PrefabType;
-        archerArrowScript = GetComponentInChildren<ArrowCollisionDetector>();
+        collisionDetector = GetComponentInChildren<ArrowCollisionDetector>();
         arrowPhysic = GetComponentInChildren<ArcherArrowCustomPhysic>();
         arrowTrailRenderer = GetComponentInChildren<TrailRenderer>();
         arrowTrailRenderer.sortingLayerName = "Projectiles Front";
         arrowSpriteRenderer = GetComponentInChildren<SpriteRenderer>();
         arrowAnimator = GetComponent<Animator>();
-        archerArrowScript.OnEnemyCollisionTriggerEntered.AddListener(OnArrowTouchEnemy);
-        archerArrowScript.OnGroundCollisionTriggerEntered.AddListener(OnContactWithGround);
-        archerArrowScript.OnOffLimitCollisionTriggerEntered.AddListener(OnOffLimitReached);
-        archerArrowScript.OnHazardCollisionTriggerEntered.AddListener(OnContactWithHazard);
+        collisionDetector.OnEnemyCollisionTriggerEntered.AddListener(OnArrowTouchEnemy);
+        collisionDetector.OnGroundCollisionTriggerEntered.AddListener(OnContactWithGround);
+        collisionDetector.OnOffLimitCollisionTriggerEntered.AddListener(OnOffLimitReached);
+        collisionDetector.OnHazardCollisionTriggerEntered.AddListener(OnContactWithHazard);
         // Remembers the prefab's trail length, which Init and DestroyArrow restore after
         // SpeedUpTrail shortens it.
         initialTimeOfTrail = arrowTrailRenderer.time;
@@ -91,9 +91,9 @@ public class ArrowWeaponController : ProjectileWeaponController
     public void Init()
     {
         arrowAnimator.SetBool("hidden", false);
-        if (archerArrowScript != null)
+        if (collisionDetector != null)
         {
-            archerArrowScript.gameObject.SetActive(true);
+            collisionDetector.gameObject.SetActive(true);
         }
         isFlying = true;
         enemyHitted = false;
@@ -175,7 +175,7 @@ public class ArrowWeaponController : ProjectileWeaponController
             }
             else
             {
-                archerArrowScript.gameObject.SetActive(false);
+                collisionDetector.gameObject.SetActive(false);
 
                 ProjectilesInBrickManager projectilesInBrickManagerComp = attackedEnemy.GetComponentInParent<ProjectilesInBrickManager>();
 
@@ -273,7 +273,8 @@ public class ArrowWeaponController : ProjectileWeaponController
             }
             attackedEnemyBody.OnEnemyDamagedByCharacter(currentActionScoringData);
 
-            // No-op when reached from the hit path, since shockWaveEmitted is already set there.
+            // No-op when reached from the wave's own DetectEnemyInCircle, since EmitHammerWave sets
+            // shockWaveEmitted first.
             if (!shockWaveEmitted && type == PoolableObject.Types.Hammer_arrow)
             {
                 EmitHammerWave();
@@ -325,7 +326,7 @@ public class ArrowWeaponController : ProjectileWeaponController
                 // then handles the arrow.
                 if (collidedWorldBrick.GetComponent<HazardWeaponCollision>() == null)
                 {
-                    archerArrowScript.gameObject.SetActive(false);
+                    collisionDetector.gameObject.SetActive(false);
                     arrowPhysic.enabled = false;
                     arrowTrailRenderer.enabled = true;
                     if (gameObject.activeInHierarchy)
@@ -361,7 +362,7 @@ public class ArrowWeaponController : ProjectileWeaponController
             isFlying = false;
             enemyHitted = true;
 
-            archerArrowScript.gameObject.SetActive(false);
+            collisionDetector.gameObject.SetActive(false);
             arrowPhysic.enabled = false;
 
 
@@ -476,7 +477,7 @@ public class ArrowWeaponController : ProjectileWeaponController
     /// </summary>
     public void TntEndOfArrow()
     {
-        archerArrowScript.gameObject.SetActive(false);
+        collisionDetector.gameObject.SetActive(false);
         arrowPhysic.enabled = false;
         arrowAnimator.SetBool("hidden", true);
         Invoke("DestroyArrow", 0.5f);

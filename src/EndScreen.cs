@@ -156,10 +156,10 @@ public class EndScreen : MonoBehaviour
     /// Stores the coins earned this run and the coin balance before them; later coin count-ups and
     /// the doubler button read these values.
     /// </summary>
-    public void SetCoin(int currentCoin , int totalcoin)
+    public void SetCoin(int currentCoin , int totalCoin)
     {
         _currentCoin = currentCoin;
-        _totalCoin = totalcoin;
+        _totalCoin = totalCoin;
 
         ScoringView.coinText.text = _totalCoin.ToString();
         ScoringView.gainedCoinText.text = string.Format("+ {0}", _currentCoin);
@@ -545,12 +545,10 @@ public class EndScreen : MonoBehaviour
 
     IEnumerator CoinUpdateCoroutine(bool doubler = false)
     {
-        // This loop runs at most once: the normal count-up waits 0.5 s and the doubler path starts
-        // at once.
-        while (doubler == false)
+        // The normal count-up waits 0.5 s and the doubler path starts at once.
+        if (!doubler)
         {
             yield return new WaitForSeconds(0.5f);
-            break;
         }
 
         int currentRemainCoin = _currentCoin;

@@ -217,7 +217,7 @@ public class GenericCharacterStateController : MonoBehaviour
             _meshRenderers[i].sortingLayerName = "Grounds";
             // Example: lastSortingOrderDetected 1000, index 1, renderer 0 gives 1000 - 900 - 0 +
             // 10 = 110, and renderer 1 gives 109.
-            _meshRenderers[i].sortingOrder = characterStayOnGroundScript.lastSortingOrderDetected - 900 - i - (-characterSelectableScript.index * 10);
+            _meshRenderers[i].sortingOrder = characterStayOnGroundScript.lastSortingOrderDetected - 900 - i + characterSelectableScript.index * 10;
         }
     }
 
@@ -337,7 +337,7 @@ public class GenericCharacterStateController : MonoBehaviour
 
     protected virtual bool CheckForValidStatePair(CharacterStates newState)
     {
-        bool condition = true;
+        bool isValid = true;
 
         switch (newState)
         {
@@ -349,14 +349,14 @@ public class GenericCharacterStateController : MonoBehaviour
                 if (currentState == CharacterStates.dying || currentState == CharacterStates.falling_to_death ||
                     currentState == CharacterStates.damaged)
                 {
-                    condition = false;
+                    isValid = false;
                 }
                 break;
 
             case CharacterStates.walking:
                 if (currentState == CharacterStates.dying || currentState == CharacterStates.falling_to_death)
                 {
-                    condition = false;
+                    isValid = false;
                 }
                 break;
 
@@ -366,7 +366,7 @@ public class GenericCharacterStateController : MonoBehaviour
                     if (currentState == CharacterStates.falling || currentState == CharacterStates.dying ||
                         currentState == CharacterStates.damaged || currentState == CharacterStates.falling_to_death)
                     {
-                        condition = false;
+                        isValid = false;
                     }
                 }
                 else
@@ -377,7 +377,7 @@ public class GenericCharacterStateController : MonoBehaviour
                     if (currentState == CharacterStates.dying || currentState == CharacterStates.damaged ||
                         currentState == CharacterStates.falling_to_death || _jumpCount >= 2)
                     {
-                        condition = false;
+                        isValid = false;
                     }
                 }
                 break;
@@ -386,21 +386,21 @@ public class GenericCharacterStateController : MonoBehaviour
                 if (currentState == CharacterStates.dying || currentState == CharacterStates.falling_to_death ||
                     currentState == CharacterStates.damaged || currentState == CharacterStates.stopped)
                 {
-                    condition = false;
+                    isValid = false;
                 }
                 break;
 
             case CharacterStates.landing:
                 if (currentState == CharacterStates.dying || currentState == CharacterStates.falling_to_death)
                 {
-                    condition = false;
+                    isValid = false;
                 }
                 break;
 
             case CharacterStates.damaged:
                 if (currentState == CharacterStates.dying || currentState == CharacterStates.falling_to_death)
                 {
-                    condition = false;
+                    isValid = false;
                 }
                 break;
 
@@ -412,17 +412,17 @@ public class GenericCharacterStateController : MonoBehaviour
                 // A falling death can still follow damaged or any other state except dying.
                 if (currentState == CharacterStates.dying)
                 {
-                    condition = false;
+                    isValid = false;
                 }
                 break;
         }
 
-        return condition;
+        return isValid;
     }
 
     protected virtual bool CheckIfAbortOnStateCondition(CharacterStates newState)
     {
-        bool condition = false;
+        bool shouldAbort = false;
 
         switch (newState)
         {
@@ -434,14 +434,14 @@ public class GenericCharacterStateController : MonoBehaviour
                 // of them once the vertical mover has been disabled.
                 if (characterVerticalMoveScript.enabled)
                 {
-                    condition = true;
+                    shouldAbort = true;
                 }
                 break;
 
             case CharacterStates.walking:
                 if (characterVerticalMoveScript.enabled)
                 {
-                    condition = true;
+                    shouldAbort = true;
                 }
                 break;
 
@@ -449,20 +449,20 @@ public class GenericCharacterStateController : MonoBehaviour
                 {
                     if (!genericControllerPlayerCanJump)
                     {
-                        condition = true;
+                        shouldAbort = true;
                     }
                     else if (!_canDoubleJump)
                     {
                         if (characterVerticalMoveScript.enabled)
                         {
-                            condition = true;
+                            shouldAbort = true;
                         }
                     }
                     else
                     {
                         if (characterVerticalMoveScript.enabled && _jumpCount > 2)
                         {
-                            condition = true;
+                            shouldAbort = true;
                         }
                     }
                 }
@@ -476,7 +476,7 @@ public class GenericCharacterStateController : MonoBehaviour
                 // contact while already grounded does nothing.
                 if (!characterVerticalMoveScript.enabled)
                 {
-                    condition = true;
+                    shouldAbort = true;
                 }
                 break;
 
@@ -484,14 +484,14 @@ public class GenericCharacterStateController : MonoBehaviour
                 // Invincibility blocks both damage and death, but not falling_to_death.
                 if (IsInvincible)
                 {
-                    condition = true;
+                    shouldAbort = true;
                 }
                 break;
 
             case CharacterStates.dying:
                 if (IsInvincible)
                 {
-                    condition = true;
+                    shouldAbort = true;
                 }
                 break;
 
@@ -502,7 +502,7 @@ public class GenericCharacterStateController : MonoBehaviour
                 break;
         }
 
-        return condition;
+        return shouldAbort;
     }
 
     protected virtual void ProcessNewStateChange(CharacterStates newState)
@@ -608,7 +608,7 @@ public class GenericCharacterStateController : MonoBehaviour
                     _meshRenderers[i].sortingLayerName = characterStayOnGroundScript.lastSortingLayerNameDetected;
                     // Example: lastSortingOrderDetected 1000, index 1, renderer 0 gives 1000 - 900
                     // - 0 + 10 = 110, as in Start.
-                    _meshRenderers[i].sortingOrder = characterStayOnGroundScript.lastSortingOrderDetected - 900 - i - (-characterSelectableScript.index * 10);
+                    _meshRenderers[i].sortingOrder = characterStayOnGroundScript.lastSortingOrderDetected - 900 - i + characterSelectableScript.index * 10;
                 }
 
                 StopCoroutine(SnowStepCoroutine());
@@ -651,7 +651,7 @@ public class GenericCharacterStateController : MonoBehaviour
                 for (int i = 0; i < _meshRenderers.Count; i++)
                 {
                     _meshRenderers[i].sortingLayerName = characterStayOnGroundScript.lastSortingLayerNameDetected;
-                    _meshRenderers[i].sortingOrder = characterStayOnGroundScript.lastSortingOrderDetected - 900 - i - (-characterSelectableScript.index * 10);
+                    _meshRenderers[i].sortingOrder = characterStayOnGroundScript.lastSortingOrderDetected - 900 - i + characterSelectableScript.index * 10;
                 }
 
                 characterAnticipateGroundContactScript.enabled = false;

@@ -54,7 +54,7 @@ public class MenuShop : MonoBehaviour
     Canvas _canvas;
     public Button backButton;
     int _currencyChange = 0;
-    List<MenuShop.ShopArticleType> _autorizedTypes = new List<MenuShop.ShopArticleType>();
+    List<MenuShop.ShopArticleType> _authorizedTypes = new List<MenuShop.ShopArticleType>();
     #endregion
 
     #region shop menu fields
@@ -105,32 +105,32 @@ public class MenuShop : MonoBehaviour
         _shopCards = new List<ShopCard>();
         _canvas = GetComponent<Canvas>();
 
-        _autorizedTypes.Add(MenuShop.ShopArticleType.AdsRemover);
-        _autorizedTypes.Add(MenuShop.ShopArticleType.CoinDoubler);
-        _autorizedTypes.Add(MenuShop.ShopArticleType.RewardedVideo);
-        _autorizedTypes.Add(MenuShop.ShopArticleType.TntUpgrade);
-        _autorizedTypes.Add(MenuShop.ShopArticleType.TripleUpgrade);
+        _authorizedTypes.Add(MenuShop.ShopArticleType.AdsRemover);
+        _authorizedTypes.Add(MenuShop.ShopArticleType.CoinDoubler);
+        _authorizedTypes.Add(MenuShop.ShopArticleType.RewardedVideo);
+        _authorizedTypes.Add(MenuShop.ShopArticleType.TntUpgrade);
+        _authorizedTypes.Add(MenuShop.ShopArticleType.TripleUpgrade);
 
-        _autorizedTypes.Add(MenuShop.ShopArticleType.BronzePack);
-        _autorizedTypes.Add(MenuShop.ShopArticleType.SilverPack);
-        _autorizedTypes.Add(MenuShop.ShopArticleType.GoldPack);
+        _authorizedTypes.Add(MenuShop.ShopArticleType.BronzePack);
+        _authorizedTypes.Add(MenuShop.ShopArticleType.SilverPack);
+        _authorizedTypes.Add(MenuShop.ShopArticleType.GoldPack);
 
         foreach (ShopArticle article in _articles)
         {
-            if (article.titleKey.ToString().Equals("AdsRemover"))
+            if (article.titleKey.Equals("AdsRemover"))
             {
-                AndroidJavaClass Debug = new AndroidJavaClass("android.util.Log");
-                Debug.CallStatic<int>("d", "UnityPatch", "MyLog_child: skip ads" + article.titleKey.ToString());
+                AndroidJavaClass androidLog = new AndroidJavaClass("android.util.Log");
+                androidLog.CallStatic<int>("d", "UnityPatch", "MyLog_child: skip ads" + article.titleKey);
 
             }
-            else if (article.titleKey.ToString().Equals("FreeCoins")
+            else if (article.titleKey.Equals("FreeCoins")
             && !_show_flag)
             {
-                AndroidJavaClass Debug = new AndroidJavaClass("android.util.Log");
-                Debug.CallStatic<int>("d", "UnityPatch", "MyLog_child: skip FreeCoins" + article.titleKey.ToString());
+                AndroidJavaClass androidLog = new AndroidJavaClass("android.util.Log");
+                androidLog.CallStatic<int>("d", "UnityPatch", "MyLog_child: skip FreeCoins" + article.titleKey);
 
             }
-            else if (_autorizedTypes.IndexOf(article.type) != -1)
+            else if (_authorizedTypes.IndexOf(article.type) != -1)
             {
                 GameObject newCardShop = Instantiate(_cardShopPrefab);
                 newCardShop.transform.SetParent(_cardShopContainer);
@@ -204,8 +204,8 @@ public class MenuShop : MonoBehaviour
             {
                 AnalyticsManager.NewDesignEvent("Ads:Rewarded:NoAdAvailable");
                 OnPubError();
-                AndroidJavaClass Debug = new AndroidJavaClass("android.util.Log");
-                Debug.CallStatic<int>("d", "UnityPatch", "MyLog: TryBuy else -> fail");
+                AndroidJavaClass androidLog = new AndroidJavaClass("android.util.Log");
+                androidLog.CallStatic<int>("d", "UnityPatch", "MyLog: TryBuy else -> fail");
                 OnRewardedEvent(AdEvent.Failed);
             }
         }
@@ -413,13 +413,13 @@ public class MenuShop : MonoBehaviour
     {
         if(GamePlayVariables.Instance.NoAdsActive)
         {
-            int adsRemoverIndex = _autorizedTypes.IndexOf(MenuShop.ShopArticleType.AdsRemover);
+            int adsRemoverIndex = _authorizedTypes.IndexOf(MenuShop.ShopArticleType.AdsRemover);
             _shopCards[adsRemoverIndex].transform.SetAsLastSibling();
         }
 
         if (GamePlayVariables.Instance.CoinDoublerActive)
         {
-            int coinDoublerIndex = _autorizedTypes.IndexOf(MenuShop.ShopArticleType.CoinDoubler);
+            int coinDoublerIndex = _authorizedTypes.IndexOf(MenuShop.ShopArticleType.CoinDoubler);
             _shopCards[coinDoublerIndex].transform.SetAsLastSibling();
         }
     }

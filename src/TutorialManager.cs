@@ -73,8 +73,8 @@ public class TutorialManager : MonoBehaviour
 
     private void Awake()
     {
-        // Only the mobile canvas is used; the TVOS canvas is removed at startup and stays hidden
-        // until EnableCanvasTuto.
+        // Only the mobile canvas is used: the TVOS canvas is destroyed at startup, and the mobile
+        // one stays hidden until EnableCanvasTuto.
         Destroy(_canvasTutoTVOS);
 		_canvasTutoTVOS = null;
         _canvasTuto.SetActive(false);
@@ -242,14 +242,14 @@ public class TutorialManager : MonoBehaviour
                     _jumpIconsAnimator.SetTrigger("Hide");
                     OnJumpShotEvent.RemoveListener(JumpCount);
 					_spike = Instantiate(spikeTutoPrefab);
-					var tuto = _spike.AddComponent<TutorialElementMoveAndQuickRespawn>();
-					tuto.SetManager(this);
+					var spikeMover = _spike.AddComponent<TutorialElementMoveAndQuickRespawn>();
+					spikeMover.SetManager(this);
 					// The spike runs further left than the default -16 before looping, so it fully
 					// clears the player.
-					tuto.limitPosX = -30f;
+					spikeMover.limitPosX = -30f;
 					// Each spike loop calls CheckIfSpikePassed, which advances only if the player
 					// was not hit during that pass.
-					tuto.OnResetEvent.AddListener(CheckIfSpikePassed);
+					spikeMover.OnResetEvent.AddListener(CheckIfSpikePassed);
 					_spike.transform.position = new Vector3(30, -1f, 1);
 
                 }
@@ -292,7 +292,7 @@ public class TutorialManager : MonoBehaviour
         _tutoEnemy.GetComponent<EnemyOnDamage>().OnDeathAnimationEnded.RemoveListener(KillEnemy);
         // Strip the tutorial mover so the pooled bird respawns without tutorial looping.
         Destroy(_tutoEnemy.GetComponent<TutorialElementMoveAndQuickRespawn>());
-        PoolManager.Instance.SpawnableElementPool.PoolObject(_tutoEnemy.gameObject);
+        PoolManager.Instance.SpawnableElementPool.PoolObject(_tutoEnemy);
     }
 
     void PlayerRecover()
@@ -309,7 +309,7 @@ public class TutorialManager : MonoBehaviour
             _playerTakeDamageOnTuto = false;
         else
         {
-            _spike.SetActive(false); ;
+            _spike.SetActive(false);
             UpdateTutorialPhase();
         }
     }
